@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Networking;
+
+public partial class NetworkMonster : MonoBehaviour {
+
+    // Use this for initialization
+    void Start () {
+        m_MyInstantiated = (GameObject)Instantiate(m_MyGameObject);
+        NetworkServer.Spawn(m_MyInstantiated);
+    }
+
+}
