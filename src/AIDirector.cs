@@ -34,6 +34,9 @@ public partial class AIDirector : NetworkBehaviour
   public int MINI_GUN_FREQUENCY;
   public int MIN_LOOT_PER_ITERATION;
   public int MAX_LOOT_PER_ITERATION;
+  public GameObject SwarmerPrefab;
+  public GameObject CentipedePrefab;
+  public GameObject BurrowerPrefab;
 
 
   private Collider2D[] allSpawns;
@@ -372,6 +375,13 @@ public partial class AIDirector : NetworkBehaviour
       }
     }
     return highestAggroPlayer;
+  }
+
+  // Description: A player's aggravation is the noise it makes, so the loudest player is the target.
+  [Server]
+  private float GetPlayerAggro(Player p)
+  {
+    return p.noise;
   }
 
   // Description: Given a player, return a Vector2 position within the defined

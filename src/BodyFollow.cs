@@ -6,6 +6,7 @@ public partial class BodyFollow : MonoBehaviour {
 
     public Transform target;
     public float speed;
+    public GameObject death;
 
     bool dead;
     // Use this for initialization

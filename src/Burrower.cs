@@ -17,6 +17,7 @@ public partial class Burrower : NetworkBehaviour {
     public AudioClip walkingSound;
     public AudioSource audio;
     public AudioClip explotion;
+    public GameObject target;
 
     void Awake()
     {
@@ -106,7 +107,7 @@ public partial class Burrower : NetworkBehaviour {
     public void attack()
     {
         attacking = true;
-        CallRpcTriggerAnimation();
+        RpcTriggerAnimation();
         Invoke("Explode", 5.6f);
         SetNewTarget();
         cur_attack_cooldown = attack_cooldown;
@@ -165,7 +166,7 @@ public partial class Burrower : NetworkBehaviour {
         // target at 3 units per second.
         if (!attacking)
         {
-            CallRpcGoUnderground();
+            RpcGoUnderground();
             transform.position = Vector3.MoveTowards(transform.position, target.transform.position, 3f * Time.deltaTime);
         }
     }

@@ -4,6 +4,8 @@ public partial class CameraFollow : MonoBehaviour
 {
 	float ShakeDuration;
 	float ShakeIntensity;
+	public GameObject Player;
+	public Vector3 Offset;
     // Start is called before the first frame update
     void Start()
     {

@@ -27,6 +27,9 @@ public partial class CentipedeAI : NetworkBehaviour
     Rigidbody2D rid2d;
     float angle;
     private Animator anim;
+    public GameObject[] Players;
+    public GameObject target;
+    private Vector3 currentWaypointing;
 
 
     // Use this for initialization

@@ -50,6 +50,7 @@ public class PlayerScore : System.IComparable<PlayerScore>
 public partial class LeaderBoard : NetworkBehaviour
 {
     AIDirector director;
+    public GameObject[] displayScores;
 
     // Use this for initialization
     void Start () {

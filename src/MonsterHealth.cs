@@ -8,6 +8,8 @@ public partial class MonsterHealth : NetworkBehaviour
     [SyncVar] public float health;
     public int numberOfchunks; //How many chunks to spawn
     public int scoreAmount; //How many points to give the player when killed
+    public GameObject chunk;
+    public GameObject deathSound;
     private Server server;
     // Use this for initialization
     void Start()

@@ -4,6 +4,8 @@ using UnityEngine.Networking;
 public partial class MonsterRespawn : NetworkBehaviour
 {
     private int counter;
+    public GameObject monsterPrefb;
+    public GameObject monsterSpawn;
     /// <summary>
     /// At 1, a single monster appears at monsterSpawn when the server starts.
     /// </summary>

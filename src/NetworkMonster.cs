@@ -3,6 +3,8 @@ using UnityEngine.UI;
 using UnityEngine.Networking;
 
 public partial class NetworkMonster : MonoBehaviour {
+    public GameObject m_MyGameObject;
+    public GameObject m_MyInstantiated;
 
     // Use this for initialization
     void Start () {

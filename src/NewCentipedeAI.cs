@@ -24,6 +24,11 @@ public partial class NewCentipedeAI : NetworkBehaviour
     private AIDirector director;
     private FieldOfView FoV;
     private Phase currentPhase;
+    public GameObject navNode;
+    public GameObject initialTarget;
+    public GameObject target;
+    public GameObject temporaryTarget;
+    private GameObject bodiesHolder;
 
     /// <summary>
     /// START walks to the first target, SEARCH wanders between monster spawns, ATTACK chases a seen
@@ -57,6 +62,19 @@ public partial class NewCentipedeAI : NetworkBehaviour
         // The buffer holds 10 colliders, so the overlap query in GetRandomSearchTarget returns at
         // most 10 spawns.
         monsterSpawnsInRange = new Collider2D[10];
+    }
+
+    /// <summary>
+    /// The object the body segments are parented to: made on first use, outside the head, so the
+    /// segments do not turn and move with it.
+    /// </summary>
+    public GameObject GetBodiesHolder()
+    {
+        if (bodiesHolder == null)
+        {
+            bodiesHolder = new GameObject(name + " Bodies");
+        }
+        return bodiesHolder;
     }
 
     [Server]

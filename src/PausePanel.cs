@@ -13,6 +13,7 @@ public partial class PausePanel : MonoBehaviour
     public Button ExitButton;
     private NetworkManager manager;
     public Slider volumeSlider;
+    public GameObject menu;
 
     // Start is called before the first frame update
     void Start()

@@ -29,6 +29,11 @@ public partial class PlayerController : NetworkBehaviour
     [SyncVar(hook = "SetScore")]
     public int score;
     public bool isDead, CanMove = true;
+    public GameObject chatDisplay;
+    public GameObject chatInputPanel;
+    public GameObject ViewVisualization;
+    public GameObject crossbones;
+    public GameObject killer;
 
     private AIDirector AiDirector;
 

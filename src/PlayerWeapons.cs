@@ -69,6 +69,16 @@ public partial class PlayerWeapons : NetworkBehaviour
     public Inventory inv;
     public Server server;    
     public PlayerController controller;
+    public GameObject player;
+    public GameObject body;
+    public GameObject inventory;
+    public GameObject bloodhit;
+
+    // Death is recorded once, in PlayerController.isDead (KillPlayer); this reads it.
+    public bool playerIsDead
+    {
+        get { return GetComponent<PlayerController>().isDead; }
+    }
     
     //The Text that says what we are building
     public Text ActionText;

@@ -6,6 +6,8 @@ using UnityEngine.Networking.Match;
 
 public partial class Server : NetworkBehaviour
 {
+    public GameObject[] itemPrefabs;
+
     /// <summary>
     /// Every Server method repeats the NetworkServer.active check, so a call on a client only logs
     /// a warning and spawns or destroys nothing.
@@ -94,7 +96,7 @@ public partial class Server : NetworkBehaviour
 
         item.gameObject.name = itemPrefabs[itemPrefabID].name;
 
-        item.gameObject.GetComponent<Item>().Networkammo = ammo[0];
+        item.gameObject.GetComponent<Item>().ammo = ammo[0];
         item.gameObject.GetComponent<Item>().PistolAmmo = ammo[0];
         item.gameObject.GetComponent<Item>().ScarAmmo = ammo[0];
         item.gameObject.GetComponent<Item>().PumpAmmo = ammo[0];

@@ -6,6 +6,8 @@ public partial class SpawnBody : MonoBehaviour
 {
     public int bodyLength = 0;    // number of body parts excluding head
     private float bodyFollowSpeed;
+    public LinkedList<GameObject> bodies;
+    public GameObject bodyPrefab;
 
     NewCentipedeAI ai;
 

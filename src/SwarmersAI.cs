@@ -22,6 +22,7 @@ public partial class SwarmersAI : NetworkBehaviour
     private LinkedList<Transform> insightPlayer;
 
     private SpriteRenderer rend;
+    public GameObject target;
 
     // Start is called before the first frame update
     [Server]

@@ -8,6 +8,8 @@ public partial class Unit2 : MonoBehaviour {
 	float speed =5;
 
 	int targetIndex;
+	public Vector3[] path;
+	public Vector3 testing;
 
 	void Start() {
 
