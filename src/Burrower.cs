@@ -141,7 +141,7 @@ public partial class Burrower : NetworkBehaviour {
         if (collision.gameObject.tag == "Player")
         {
             GameObject player = collision.gameObject;
-            player.GetComponent<PlayerWeapons>().TakeDamage(100, target.gameObject);
+            player.GetComponent<PlayerWeapons>().TakeDamage(100, gameObject);
         }
 
         if (collision.gameObject.tag == "DoorClosed")
@@ -218,7 +218,6 @@ public partial class Burrower : NetworkBehaviour {
     {
         GameObject DirectorRef = GameObject.Find("AI Director");
         AIDirector DirectorScript = (AIDirector)DirectorRef.GetComponent("AIDirector");
-        // CentipedeAI passes 0 here.
-        DirectorScript.RemoveMonster(1);
+        DirectorScript.RemoveMonster(2);
     }
 }

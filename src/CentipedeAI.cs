@@ -120,9 +120,9 @@ public partial class CentipedeAI : NetworkBehaviour
         for (int i = 0; i < Players.Length; i++)
         {
             float newValue = (Players[i].transform.position - transform.position).sqrMagnitude;
-            if (smallestValue < newValue)
+            if (newValue <= smallestValue)
             {
-                newValue = smallestValue;
+                smallestValue = newValue;
                 targetInt = i;
                 target = Players[targetInt].gameObject;
                 getTarget = true;
@@ -282,7 +282,6 @@ public partial class CentipedeAI : NetworkBehaviour
     {
         GameObject DirectorRef = GameObject.Find("AI Director");
         AIDirector DirectorScript = (AIDirector)DirectorRef.GetComponent("AIDirector");
-        // Burrower passes 1 here.
-        DirectorScript.RemoveMonster(0);
+        DirectorScript.RemoveMonster(1);
     }
 }

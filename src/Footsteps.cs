@@ -90,6 +90,6 @@ public class Footsteps : MonoBehaviour
 
     private void CmdMakeNoise(float noise)
     {
-        AiDirector.MakeNoise(gameObject, noise);
+        AiDirector.MakeNoise(transform.root.gameObject, noise);
     }
 }

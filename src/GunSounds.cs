@@ -175,6 +175,6 @@ public class GunSounds : NetworkBehaviour
     /// </summary>
     private void CmdMakeNoise(float noise)
     {
-        AiDirector.MakeNoise(gameObject, noise);
+        AiDirector.MakeNoise(transform.root.gameObject, noise);
     }
 }

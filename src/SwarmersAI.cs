@@ -221,7 +221,7 @@ public partial class SwarmersAI : NetworkBehaviour
     public void attack()
     {
         Rigidbody.velocity = new Vector2(0.0f, 0.0f);
-        Rigidbody.AddForce(Vector2.MoveTowards(transform.position, target.transform.position, 2.0f) * 10.0f);
+        Rigidbody.AddForce(Vector2.MoveTowards(Vector2.zero, target.transform.position - transform.position, 2.0f) * 10.0f);
         // Restarts the 2 s cooldown, so checkAttackRange returns true until it runs out again.
         cur_attack_cooldown = attack_cooldown;
     }
