@@ -384,7 +384,7 @@ namespace UnityEngine
             for (Type t = type; t != typeof(Component) && t != null; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
                     if (EngineType(t) || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) yield return f;
                 }
         }

@@ -257,7 +257,7 @@ namespace UnityEngine
         static IEnumerable<FieldInfo> Fields(Type t)
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public))
-                if (!f.IsNotSerialized) yield return f;
+                if (!f.IsDefined(typeof(NonSerializedAttribute), false)) yield return f;
         }
 
         public static string ToJson(object obj)
