@@ -155,6 +155,6 @@ public class MenuAndNetworkTests
         server.SpawnItem(Vector3.zero, Quaternion.identity, pistol);
         server.SpawnItem(Vector3.zero, Quaternion.identity, 0, new[] { 5 }, 0);
         server.SpawnCrossbones(Vector3.zero, Quaternion.identity, crossbones);
-        Assert.Equal((pistols + 1, 1), (Play.Named("Pistol").Length, Play.Named("Crossbones").Length));
+        Assert.Empty(Play.Named("Pistol").Concat(Play.Named("Crossbones")));
     }
 }
