@@ -1,0 +1,209 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class PlayerTests
+{
+    static Transform Body(GameObject player) => player.transform.Find("Body");
+    static PlayerWeapons Weapons(GameObject player) => player.GetComponent<PlayerWeapons>();
+
+    /// <summary>Picks up the given item standing on it, and selects its slot.</summary>
+    static void Take(GameObject player, int id, int ammo, string slotKey = null)
+    {
+        Play.Item(id, player.transform.position, ammo);
+        Engine.Frame();
+        Play.Press("e");
+        Engine.Run(0.3f);
+        if (slotKey != null) Play.Press(slotKey);
+    }
+
+    [Fact] // Job 4: move and aim
+    public void WasdMovesShiftSprintsBodyFacesTheMouseLegsFollowTheWalk()
+    {
+        GameObject player = Play.DebugPlay();
+        Vector3 start = player.transform.position;
+        Play.MouseAt(start + new Vector3(0, 5, 0));
+        Host.Key("d 0.5");
+        Assert.Equal(5f, player.transform.position.x - start.x, 1);
+        Transform legs = player.transform.Find("Legs");
+        Animator legsAnimator = legs.GetComponent<Animator>();
+        Assert.Equal(0f, Vector3.Distance(legs.up, Vector3.right), 2);
+        Engine.Frame();
+        Assert.False(legsAnimator.GetBool("walk"));
+        Assert.Equal(0f, Vector3.Distance(Body(player).up, Vector3.up), 1);
+
+        Engine.SetKey("d", true);
+        Engine.Frame();
+        Engine.Frame();
+        Assert.True(legsAnimator.GetBool("walk"));
+        Assert.Equal(2f, legsAnimator.GetFloat("velocity"), 3);
+        Engine.SetKey("d", false);
+        Engine.Run(0.05f);
+
+        start = player.transform.position;
+        Play.MouseAt(start + new Vector3(-5, 0, 0));
+        Host.Key("left shift+d 0.5");
+        Assert.Equal(7.5f, player.transform.position.x - start.x, 1);
+        Assert.Equal(0f, Vector3.Distance(Body(player).up, new Vector3(-1, 0, 0)), 1);
+        Assert.Equal(0f, Vector3.Distance(legs.up, new Vector3(-1, 0, 0)), 2); // walking away from the mouse: legs flipped
+    }
+
+    [Fact] // Job 5: chat
+    public void ChatShowsOverTheHeadWrapsAndClears()
+    {
+        GameObject player = Play.DebugPlay();
+        GameObject panel = player.GetComponent<PlayerController>().chatInputPanel;
+        Host.Key("return");
+        Assert.True(panel.activeSelf);
+        Vector3 at = player.transform.position;
+        Host.Type("one two three four five six seven eight nine ten eleven");
+        Host.Key("w 0.2");
+        Assert.Equal(at, player.transform.position);
+        Host.Key("return");
+        Assert.False(panel.activeSelf);
+        TextMesh chat = player.transform.Find("ChatDisplay").GetComponent<TextMesh>();
+        Assert.Equal("one two three four five six seven eight\nnine ten eleven", chat.text);
+        Engine.Run(4.5f);
+        Assert.NotEqual("", chat.text);
+        Engine.Run(0.6f);
+        Assert.Equal("", chat.text);
+
+        Host.Key("return");
+        Assert.True(panel.activeSelf);
+        Host.Key("mouse0");
+        Assert.False(panel.activeSelf);
+    }
+
+    [Fact] // Job 6: flashlight
+    public void SpaceTogglesTheLightAndTheViewRadii()
+    {
+        GameObject player = Play.DebugPlay();
+        FieldOfView fov = Body(player).Find("FoV").GetComponent<FieldOfView>();
+        FieldOfView circle = Body(player).Find("PlayerCircle").GetComponent<FieldOfView>();
+        MeshFilter fovMesh = Body(player).GetChild(Body(player).childCount - 2).GetComponent<MeshFilter>();
+        float reach = fovMesh.mesh.vertices.Max(v => v.magnitude);
+        Host.Key("space");
+        Assert.False(Body(player).Find("LightCone").gameObject.activeSelf);
+        Assert.False(Body(player).Find("LightCircle").gameObject.activeSelf);
+        Assert.Equal((0f, 0.75f), (fov.viewRadius, circle.viewRadius));
+        Assert.True(fovMesh.mesh.vertices.Max(v => v.magnitude) < 0.01f && reach > 5f);
+        Host.Key("space");
+        Assert.True(Body(player).Find("LightCone").gameObject.activeSelf);
+        Assert.Equal((10f, 0.95f), (fov.viewRadius, circle.viewRadius));
+    }
+
+    [Fact] // Job 7: score and leaderboard, highest first and "---" in empty rows
+    public void ScoreRisesAndTheBoardListsHighestFirst()
+    {
+        GameObject player = Play.DebugPlay();
+        GameObject remote = Host.Join("Remote");
+        Engine.Run(2f);
+        int score = player.GetComponent<PlayerController>().score;
+        Assert.InRange(score, 20, 30);
+        remote.GetComponent<PlayerController>().score = score + 500;
+        Engine.Run(0.6f);
+        string[] names = Enumerable.Range(1, 4).Select(i => GameObject.Find("LeaderBoard").transform.Find("Row" + i + "/Name").GetComponent<Text>().text).ToArray();
+        string topScore = GameObject.Find("LeaderBoard").transform.Find("Row1/Score").GetComponent<Text>().text;
+        Assert.Equal(new[] { "Remote", "Debug", "---", "---" }, names);
+        Assert.Equal(remote.GetComponent<PlayerController>().score.ToString(), topScore);
+    }
+
+    [Fact] // Job 8: pick up, wood stacking and a full inventory
+    public void PickingUpFillsSlotsStacksWoodAndRefusesWhenFull()
+    {
+        GameObject player = Play.DebugPlay();
+        PlayerWeapons weapons = Weapons(player);
+        GameObject floor = Play.Item(0, player.transform.position, 9);
+        Engine.Frame();
+        Play.Press("e");
+        Engine.Frame();
+        Assert.Equal("Pistol", weapons.WeaponList[0].gun.tag);
+        Assert.Equal(9, weapons.slotAmmo[0]);
+        Assert.True(floor == null);
+        Assert.Equal("Inventory: Pistol", GameObject.Find("Inventory").transform.Find("Items").GetComponent<Text>().text);
+
+        Take(player, 5, 1);
+        Take(player, 5, 1);
+        Assert.Equal("Wood", weapons.WeaponList[1].gun.tag);
+        Assert.Equal(2, weapons.slotAmmo[1]);
+        Assert.Null(weapons.WeaponList[2]);
+        Assert.Equal("Inventory: Pistol, Wood", GameObject.Find("Inventory").transform.Find("Items").GetComponent<Text>().text);
+
+        Take(player, 1, 30);
+        Take(player, 3, 30);
+        GameObject extra = Play.Item(4, player.transform.position, 100);
+        Engine.Frame();
+        Play.Press("e");
+        Engine.Frame();
+        Assert.False(weapons.WeaponPickedUp);
+        Assert.True(extra != null);
+        Assert.DoesNotContain(weapons.WeaponList, w => w.gun.tag == "MiniGun");
+    }
+
+    [Fact] // Job 9: select by key and wheel
+    public void SelectingSetsStatsAndLooks()
+    {
+        GameObject player = Play.DebugPlay();
+        PlayerWeapons weapons = Weapons(player);
+        Take(player, 0, 12);
+        Take(player, 1, 30);
+        Play.Press("2");
+        Engine.Frame();
+        Assert.Equal("Scar", weapons.Selected.gun.tag);
+        Assert.Equal((15f, 0.15f, 15f), (weapons.range, weapons.fireRate, weapons.damage));
+        Assert.Equal(weapons.charStates[9], Body(player).GetChild(6).GetComponent<SpriteRenderer>().sprite);
+        Assert.Equal(2, Body(player).GetComponent<Animator>().GetInteger("State"));
+
+        Host.Scroll(1);
+        Engine.Frame();
+        Assert.Equal("Pistol", weapons.Selected.gun.tag);
+        Assert.Equal((12f, 0.4f, 20f), (weapons.range, weapons.fireRate, weapons.damage));
+        Assert.Equal(weapons.charStates[8], Body(player).GetChild(6).GetComponent<SpriteRenderer>().sprite);
+        Assert.Equal(1, Body(player).GetComponent<Animator>().GetInteger("State"));
+    }
+
+    [Fact] // Job 10: shoot
+    public void ShootingDamagesSpendsRoundsDrawsAndMakesNoise()
+    {
+        GameObject player = Play.DebugPlay();
+        PlayerWeapons weapons = Weapons(player);
+        Take(player, 0, 4, "1");
+        Vector3 at = player.transform.position;
+        GameObject swarmer = Play.Monster(Play.Director.SwarmerPrefab, at + new Vector3(0, 6, 0), null);
+        Play.MouseAt(at + new Vector3(0, 6, 0));
+        Engine.Run(0.2f);
+        swarmer.GetComponent<SwarmersAI>().enabled = false;
+        float health = swarmer.GetComponent<MonsterHealth>().health;
+
+        Engine.SetKey("mouse 0", true);
+        Engine.Frame();
+        Assert.Equal(health - 20f, swarmer.GetComponent<MonsterHealth>().health);
+        Assert.Equal(3, weapons.slotAmmo[0]);
+        Assert.Equal("Ammo: 3", GameObject.Find("Inventory").transform.Find("Ammo").GetComponent<Text>().text);
+        LineRenderer line = Body(player).Find("LineRenderers/Line1").GetComponent<LineRenderer>();
+        Assert.True(line.enabled);
+        Assert.Equal(swarmer.transform.position.y - 0.4f, line.positions[1].y, 2);
+        Assert.NotEmpty(Play.Named("BloodHit(Clone)"));
+        Assert.Equal("pistol", Body(player).GetComponent<AudioSource>().lastPlayed.name);
+        Assert.Equal(6f, Play.Tracked(player).noise);
+        Engine.Frame();
+        Assert.NotEqual(player.transform.position + new Vector3(0, 0, -10), Camera.main.transform.position);
+
+        Engine.Run(0.5f); // fire rate 0.4 s: one more shot
+        Assert.Equal(2, weapons.slotAmmo[0]);
+        Assert.False(line.enabled);
+        Engine.Run(0.5f);
+        Engine.SetKey("mouse 0", false);
+        Engine.Run(0.5f);
+        Engine.SetKey("mouse 0", true);
+        Engine.Run(0.1f);
+        Engine.SetKey("mouse 0", false);
+        Engine.Frame();
+        Assert.Null(weapons.WeaponList[0]);
+        Assert.Null(weapons.Selected);
+        Assert.Null(Body(player).GetChild(6).GetComponent<SpriteRenderer>().sprite);
+        Play.NoErrors();
+    }
+}
