@@ -206,4 +206,157 @@ public class PlayerTests
         Assert.Null(Body(player).GetChild(6).GetComponent<SpriteRenderer>().sprite);
         Play.NoErrors();
     }
+
+    [Fact] // Job 11: damage and death of monsters and players
+    public void DamageFlashesKillsScoresAndSendsTheDeadToTheDeathScene()
+    {
+        GameObject player = Play.DebugPlay();
+        PlayerController controller = player.GetComponent<PlayerController>();
+        GameObject swarmer = Play.Monster(Play.Director.SwarmerPrefab, player.transform.position + new Vector3(0, 20, 0), null);
+        Engine.Frame();
+        int swarms = Play.Get<int[]>(Play.Director, "monsterCount")[0] = 1;
+        int score = controller.score;
+        Weapons(player).CmdTakeDamage(swarmer, 10f);
+        Assert.Equal(new Color(255f, 0f, 0f, 1f), swarmer.GetComponent<SpriteRenderer>().color);
+        Assert.Equal(20f, swarmer.GetComponent<MonsterHealth>().health);
+        Weapons(player).CmdTakeDamage(swarmer, 20f);
+        Engine.Frame();
+        Assert.True(swarmer == null);
+        Assert.Equal(score + 50, controller.score);
+        Assert.Equal(3, Play.Named("DeathChunk(Clone)").Length);
+        Assert.Single(Play.Named("SwarmerDeathSound(Clone)"));
+        Assert.Equal(0, Play.Get<int[]>(Play.Director, "monsterCount")[0]);
+
+        GameObject remote = Host.Join("Remote");
+        Engine.Frame();
+        score = controller.score;
+        Weapons(player).CmdTakeDamage(remote, 60f);
+        Assert.False(remote.GetComponent<PlayerController>().isDead);
+        Weapons(player).CmdTakeDamage(remote, 60f);
+        Assert.True(remote.GetComponent<PlayerController>().isDead);
+        Assert.True(remote.GetComponent<PlayerWeapons>().playerIsDead);
+        Assert.Equal(player, remote.GetComponent<PlayerController>().killer);
+        Assert.Equal(score + 100, controller.score);
+        Assert.Single(Play.Named("Crossbones"));
+        Engine.Frame();
+        Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+        Weapons(remote).CmdTakeDamage(player, 100f);
+        Engine.Frame();
+        Assert.Equal("DeathScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact] // Job 12: drop
+    public void DroppingSpawnsTheWeaponWithItsRounds()
+    {
+        GameObject player = Play.DebugPlay();
+        Take(player, 1, 30, "1");
+        Engine.SetKey("mouse 0", true);
+        Engine.Run(0.3f);
+        Engine.SetKey("mouse 0", false);
+        int left = Weapons(player).slotAmmo[0];
+        Assert.InRange(left, 25, 28);
+        Play.Press("f");
+        Assert.Null(Weapons(player).WeaponList[0]);
+        GameObject dropped = Play.Named("Scar").Single();
+        Assert.Equal(player.transform.position, dropped.transform.position);
+        Assert.Equal(left, dropped.GetComponent<Item>().ammo);
+        Assert.True(dropped.activeSelf && dropped.GetComponent<WeaponCollider>().enabled);
+    }
+
+    [Fact] // Job 13: build a wall
+    public void HoldingFireWithWoodBuildsAWallInFront()
+    {
+        GameObject player = Play.DebugPlay();
+        Take(player, 5, 1, "1");
+        Vector3 at = player.transform.position;
+        Play.MouseAt(at + new Vector3(5, 0, 0));
+        Engine.Run(0.3f);
+        Text timer = GameObject.Find("UI").transform.Find("BuildTimer").GetComponent<Text>();
+        Assert.Equal("Hold LMB to Build", timer.text);
+        Engine.SetKey("mouse 0", true);
+        Engine.Frame();
+        Engine.SetKey("w", true);
+        Engine.Run(2f);
+        Assert.StartsWith("Building... 3.", timer.text);
+        Assert.Equal(at, player.transform.position);
+        Engine.Run(3f);
+        Engine.SetKey("mouse 0", false);
+        Engine.SetKey("w", false);
+        Engine.Frame();
+        GameObject wall = Play.Named("Wall").Single(w => w.GetComponent<BarricadeHealth>() != null);
+        Assert.Equal(0f, Vector3.Distance(at + new Vector3(1, 0, 0), wall.transform.position), 1);
+        Assert.Null(Weapons(player).WeaponList[0]);
+        Assert.Equal("", timer.text);
+    }
+
+    [Fact] // Job 14: doors and barricades, walls worn down
+    public void PlayersUseDoorsAndMonstersWearBarricadesDown()
+    {
+        GameObject player = Play.DebugPlay();
+        DoorScript door = GameObject.Find("Door").GetComponent<DoorScript>();
+        player.transform.position = door.transform.position + new Vector3(0, -0.6f, 0);
+        Engine.Run(0.1f);
+        Play.Press("q");
+        Assert.True(door.doorState && door.doorOpened.activeSelf && !door.doorClosed.activeSelf);
+        Play.Press("q");
+        Assert.False(door.doorState || door.doorOpened.activeSelf || !door.doorClosed.activeSelf);
+        Play.Press("b");
+        Assert.True(door.barricaded);
+        Assert.Equal(20f, door.barricadeHealth);
+        Play.Press("b");
+        Assert.False(door.barricaded);
+        Play.Press("b");
+
+        door.TakeDoorDamage(15);
+        Assert.Equal((false, true, 5f), (door.doorState, door.barricaded, door.barricadeHealth));
+        door.TakeDoorDamage(15);
+        Assert.Equal((true, false, 0f), (door.doorState, door.barricaded, door.barricadeHealth));
+        Assert.True(door.doorOpened.activeSelf && !door.doorClosed.activeSelf);
+
+        GameObject wall = Play.Item(6, new Vector3(-3, -3, 0), 0);
+        wall.GetComponent<BarricadeHealth>().TakeDamage(19);
+        Engine.Frame();
+        Assert.True(wall != null);
+        wall.GetComponent<BarricadeHealth>().TakeDamage(1);
+        Engine.Frame();
+        Assert.True(wall == null);
+    }
+
+    [Fact] // Job 26: camera
+    public void CameraFollowsAtItsOffsetAndShakesForTheTimeGiven()
+    {
+        GameObject player = Play.DebugPlay();
+        CameraFollow follow = Camera.main.GetComponent<CameraFollow>();
+        player.transform.position = new Vector3(4, -2, 0);
+        Engine.Frame();
+        Assert.Equal(new Vector3(4, -2, -10), follow.transform.position);
+        follow.CameraShake(0.5f, 5);
+        Engine.Frame();
+        Assert.NotEqual(new Vector3(4, -2, -10), follow.transform.position);
+        Assert.True(Vector3.Distance(new Vector3(4, -2, -10), follow.transform.position) <= 0.5f);
+        Engine.Run(0.5f);
+        Assert.Equal(new Vector3(4, -2, -10), follow.transform.position);
+    }
+
+    [Fact] // Job 27: screenshot
+    public void PWritesMapPngAtFourTimesTheScreen()
+    {
+        string dir = Directory.CreateTempSubdirectory().FullName;
+        string before = Directory.GetCurrentDirectory();
+        try
+        {
+            Directory.SetCurrentDirectory(dir);
+            Play.DebugPlay();
+            Play.Press("p");
+            byte[] png = File.ReadAllBytes(Path.Combine(dir, "Map.png"));
+            Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
+            Assert.Equal((5120, 2880), (png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19], png[20] << 24 | png[21] << 16 | png[22] << 8 | png[23]));
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(before);
+            Directory.Delete(dir, true);
+        }
+    }
 }
