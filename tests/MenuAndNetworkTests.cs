@@ -157,4 +157,40 @@ public class MenuAndNetworkTests
         server.SpawnCrossbones(Vector3.zero, Quaternion.identity, crossbones);
         Assert.Empty(Play.Named("Pistol").Concat(Play.Named("Crossbones")));
     }
+
+    [Fact] // Job 24: pause
+    public void EscapeTogglesThePauseMenuSliderSetsVolumeExitStops()
+    {
+        Play.DebugPlay();
+        GameObject menu = GameObject.Find("PausePanel").transform.Find("PauseMenu").gameObject;
+        Host.Key("escape");
+        Assert.True(menu.activeSelf);
+        Host.Slide("Volume", 0.25f);
+        Assert.Equal(0.25f, AudioListener.volume);
+        Host.Click("Resume");
+        Assert.False(menu.activeSelf);
+        Host.Key("escape");
+        Host.Click("Exit");
+        Assert.False(NetworkServer.active);
+        Assert.Empty(ClientScene.localPlayers);
+        Engine.Frame();
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Player"));
+    }
+
+    [Fact] // Job 25: death screen
+    public void DeathScreenCountsDownThenReturnsToTheMenu()
+    {
+        Play.Menu();
+        SceneManager.LoadScene("DeathScene");
+        Engine.Run(0.1f);
+        Text text = GameObject.Find("RespawnTimer").transform.Find("TimeText").GetComponent<Text>();
+        Assert.Equal("Game Over \n5", text.text);
+        Engine.Run(2f);
+        Assert.Equal("Game Over \n3", text.text);
+        Engine.Run(3.1f);
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Host.Click("Debug Play");
+        Engine.Frame();
+        Assert.Single(ClientScene.localPlayers);
+    }
 }
