@@ -211,8 +211,8 @@ public static class Scenes
         GameObject skin = Obj("skin", body.transform);
         Art(skin, "skin");
         skin.AddComponent<Animator>();
-        View(Obj("FoV", body.transform), 10f, 90f, SwarmerLayer, 0.5f);
-        View(Obj("PlayerCircle", body.transform), 0.95f, 360f, SwarmerLayer, 0.1f);
+        View(Obj("FoV", body.transform), 10f, 90f, SwarmerLayer, 0.2f);
+        View(Obj("PlayerCircle", body.transform), 0.95f, 360f, SwarmerLayer, 0.05f);
         Art(Obj("ArmBack", body.transform), "char0");
         Art(Obj("HandFront", body.transform), "char1");
         Art(Obj("HandOnGun", body.transform), "char5");

@@ -56,7 +56,7 @@ namespace UnityEngine
             {
                 g.m_Asset = true;
                 objects.Remove(g);
-                foreach (Component c in g.m_Components) components.Remove(c);
+                foreach (Component c in g.m_Components) Forget(c);
             }
             go.transform.SetParent(null, true);
         }
@@ -121,6 +121,7 @@ namespace UnityEngine
         internal static void AddComponent(Component c)
         {
             components.Add(c);
+            if (c is Collider2D col) Physics2D.all.Add(col);
             if (c is UnityEngine.Networking.NetworkBehaviour nb) nb.SeeSyncVars();
         }
 
@@ -284,7 +285,7 @@ namespace UnityEngine
                         if (c is MonoBehaviour mb && mb.m_Awoken) Callback(mb, "OnDestroy");
                         c.m_Destroyed = true;
                         c.gameObject.m_Components.Remove(c);
-                        components.Remove(c);
+                        Forget(c);
                     }
                 }
             }
@@ -303,10 +304,16 @@ namespace UnityEngine
                 foreach (Component c in g.m_Components)
                 {
                     c.m_Destroyed = true;
-                    components.Remove(c);
+                    Forget(c);
                 }
                 objects.Remove(g);
             }
+        }
+
+        static void Forget(Component c)
+        {
+            components.Remove(c);
+            if (c is Collider2D col) Physics2D.all.Remove(col);
         }
 
         static void LoadPendingScene()

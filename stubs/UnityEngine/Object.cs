@@ -176,9 +176,16 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        public Vector3 localPosition;
-        public Quaternion localRotation = Quaternion.identity;
-        public Vector3 localScale = Vector3.one;
+        /// <summary>Counts every change of any transform, so a collider's world shape is worked out again
+        /// only when something has moved.</summary>
+        internal static long version;
+        Vector3 m_LocalPosition;
+        Quaternion m_LocalRotation = Quaternion.identity;
+        Vector3 m_LocalScale = Vector3.one;
+
+        public Vector3 localPosition { get => m_LocalPosition; set { m_LocalPosition = value; version++; } }
+        public Quaternion localRotation { get => m_LocalRotation; set { m_LocalRotation = value; version++; } }
+        public Vector3 localScale { get => m_LocalScale; set { m_LocalScale = value; version++; } }
         [NonSerialized] internal Transform m_Parent;
         [NonSerialized] internal readonly List<Transform> m_Children = new List<Transform>();
 
@@ -195,6 +202,7 @@ namespace UnityEngine
             Quaternion rot = rotation;
             m_Parent?.m_Children.Remove(this);
             m_Parent = p;
+            version++;
             p?.m_Children.Add(this);
             if (worldPositionStays)
             {

@@ -33,90 +33,54 @@ namespace UnityEngine
 
     public class Collider : Behaviour { }
 
-    public abstract class Collider2D : Behaviour
+    /// <summary>A collider's shape in the world: a circle, or a box with its axes.</summary>
+    internal struct Shape
     {
-        static int nextId;
-        [NonSerialized] internal readonly int m_Id = ++nextId;
-        public bool isTrigger;
-        public Vector2 offset;
+        public Vector2 center, half, ax, ay;
+        public float radius, bound;
+        public bool circle;
 
-        internal Vector2 Center => transform.TransformPoint(offset);
-        internal float Angle => transform.eulerAngles.z;
-        internal bool Live => enabled && !m_Destroyed && !gameObject.m_Asset && gameObject.activeInHierarchy;
-        internal abstract bool OverlapsCircle(Vector2 c, float r);
-        internal abstract bool OverlapsBox(Vector2 center, Vector2 half, float angle);
-        internal abstract bool Raycast(Vector2 o, Vector2 d, out float distance);
-        internal bool Overlaps(Collider2D other) =>
-            other is CircleCollider2D c ? OverlapsCircle(c.Center, c.WorldRadius) : OverlapsBox(other.Center, ((BoxCollider2D)other).Half, other.Angle);
+        public static Shape Box(Vector2 center, Vector2 half, Vector2 ax, Vector2 ay) =>
+            new Shape { center = center, half = half, ax = ax, ay = ay, bound = half.magnitude };
 
-        internal static Vector2 Rotate(Vector2 v, float degrees)
+        float Extent(Vector2 axis) => circle ? radius : Math.Abs(half.x * Vector2.Dot(ax, axis)) + Math.Abs(half.y * Vector2.Dot(ay, axis));
+
+        public bool Overlaps(Shape o)
         {
-            double a = degrees * Mathf.Deg2Rad;
-            float cos = (float)Math.Cos(a), sin = (float)Math.Sin(a);
-            return new Vector2(v.x * cos - v.y * sin, v.x * sin + v.y * cos);
-        }
-    }
-
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-        internal float WorldRadius => radius * Math.Max(Math.Abs(transform.lossyScale.x), Math.Abs(transform.lossyScale.y));
-
-        internal override bool OverlapsCircle(Vector2 c, float r) => (Center - c).sqrMagnitude <= (WorldRadius + r) * (WorldRadius + r);
-        internal override bool OverlapsBox(Vector2 center, Vector2 half, float angle) =>
-            BoxCollider2D.BoxCircle(center, half, angle, Center, WorldRadius);
-        internal override bool Raycast(Vector2 o, Vector2 d, out float distance)
-        {
-            Vector2 m = o - Center;
-            float b = Vector2.Dot(m, d), c = m.sqrMagnitude - WorldRadius * WorldRadius;
-            distance = 0;
-            if (c <= 0) return true;
-            float disc = b * b - c;
-            if (b > 0 || disc < 0) return false;
-            distance = -b - (float)Math.Sqrt(disc);
-            return true;
-        }
-    }
-
-    public class BoxCollider2D : Collider2D
-    {
-        public Vector2 size = new Vector2(1, 1);
-        internal Vector2 Half => new Vector2(size.x * Math.Abs(transform.lossyScale.x), size.y * Math.Abs(transform.lossyScale.y)) / 2;
-
-        internal static bool BoxCircle(Vector2 center, Vector2 half, float angle, Vector2 c, float r)
-        {
-            Vector2 q = Rotate(c - center, -angle);
-            Vector2 closest = new Vector2(Mathf.Clamp(q.x, -half.x, half.x), Mathf.Clamp(q.y, -half.y, half.y));
-            return (q - closest).sqrMagnitude <= r * r;
-        }
-
-        internal override bool OverlapsCircle(Vector2 c, float r) => BoxCircle(Center, Half, Angle, c, r);
-
-        static Vector2[] Corners(Vector2 c, Vector2 h, float angle) => new[] {
-            c + Rotate(new Vector2(-h.x, -h.y), angle), c + Rotate(new Vector2(h.x, -h.y), angle),
-            c + Rotate(new Vector2(h.x, h.y), angle), c + Rotate(new Vector2(-h.x, h.y), angle) };
-
-        internal override bool OverlapsBox(Vector2 center, Vector2 half, float angle)
-        {
-            Vector2[] a = Corners(Center, Half, Angle), b = Corners(center, half, angle);
-            foreach (Vector2 axis in new[] { Rotate(Vector2.up, Angle), Rotate(new Vector2(1, 0), Angle), Rotate(Vector2.up, angle), Rotate(new Vector2(1, 0), angle) })
+            Vector2 d = o.center - center;
+            if (d.sqrMagnitude > (bound + o.bound) * (bound + o.bound)) return false;
+            if (circle && o.circle) return true;
+            if (circle) return o.Overlaps(this);
+            if (o.circle)
             {
-                float amin = float.MaxValue, amax = float.MinValue, bmin = float.MaxValue, bmax = float.MinValue;
-                foreach (Vector2 p in a) { float d = Vector2.Dot(p, axis); amin = Math.Min(amin, d); amax = Math.Max(amax, d); }
-                foreach (Vector2 p in b) { float d = Vector2.Dot(p, axis); bmin = Math.Min(bmin, d); bmax = Math.Max(bmax, d); }
-                if (amax < bmin || bmax < amin) return false;
+                Vector2 q = new Vector2(Vector2.Dot(d, ax), Vector2.Dot(d, ay));
+                Vector2 closest = new Vector2(Mathf.Clamp(q.x, -half.x, half.x), Mathf.Clamp(q.y, -half.y, half.y));
+                return (q - closest).sqrMagnitude <= o.radius * o.radius;
             }
+            foreach (Vector2 axis in new[] { ax, ay, o.ax, o.ay })
+                if (Math.Abs(Vector2.Dot(d, axis)) > Extent(axis) + o.Extent(axis)) return false;
             return true;
         }
 
-        internal override bool Raycast(Vector2 o, Vector2 d, out float distance)
+        /// <summary>The distance along a unit direction at which the ray enters; 0 from inside.</summary>
+        public bool Raycast(Vector2 o, Vector2 d, out float distance)
         {
-            Vector2 lo = Rotate(o - Center, -Angle), ld = Rotate(d, -Angle), h = Half;
-            float tmin = 0, tmax = float.PositiveInfinity;
             distance = 0;
+            Vector2 m = o - center;
+            if (circle)
+            {
+                float b = Vector2.Dot(m, d), c = m.sqrMagnitude - radius * radius;
+                if (c <= 0) return true;
+                float disc = b * b - c;
+                if (b > 0 || disc < 0) return false;
+                distance = -b - (float)Math.Sqrt(disc);
+                return true;
+            }
+            float tmin = 0, tmax = float.PositiveInfinity;
             for (int i = 0; i < 2; i++)
             {
-                float p = i == 0 ? lo.x : lo.y, v = i == 0 ? ld.x : ld.y, e = i == 0 ? h.x : h.y;
+                Vector2 axis = i == 0 ? ax : ay;
+                float p = Vector2.Dot(m, axis), v = Vector2.Dot(d, axis), e = i == 0 ? half.x : half.y;
                 if (Math.Abs(v) < 1e-9f)
                 {
                     if (p < -e || p > e) return false;
@@ -129,6 +93,58 @@ namespace UnityEngine
             }
             distance = tmin;
             return true;
+        }
+    }
+
+    public abstract class Collider2D : Behaviour
+    {
+        static int nextId;
+        [NonSerialized] internal readonly int m_Id = ++nextId;
+        public bool isTrigger;
+        Vector2 m_Offset;
+        public Vector2 offset { get => m_Offset; set { m_Offset = value; Transform.version++; } }
+
+        [NonSerialized] long shapeVersion = -1;
+        [NonSerialized] Shape shape;
+
+        internal bool Live => enabled && !m_Destroyed && !gameObject.m_Asset && gameObject.activeInHierarchy;
+        internal Shape Shape()
+        {
+            if (shapeVersion != Transform.version)
+            {
+                shape = WorldShape();
+                shapeVersion = Transform.version;
+            }
+            return shape;
+        }
+        internal abstract Shape WorldShape();
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        float m_Radius = 0.5f;
+        public float radius { get => m_Radius; set { m_Radius = value; Transform.version++; } }
+
+        internal override Shape WorldShape()
+        {
+            Vector3 scale = transform.lossyScale;
+            float r = radius * Math.Max(Math.Abs(scale.x), Math.Abs(scale.y));
+            return new Shape { circle = true, center = transform.TransformPoint(offset), radius = r, bound = r };
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        Vector2 m_Size = new Vector2(1, 1);
+        public Vector2 size { get => m_Size; set { m_Size = value; Transform.version++; } }
+
+        internal override Shape WorldShape()
+        {
+            Vector3 scale = transform.lossyScale;
+            Quaternion rotation = transform.rotation;
+            Vector2 half = new Vector2(size.x * Math.Abs(scale.x), size.y * Math.Abs(scale.y)) / 2;
+            return UnityEngine.Shape.Box(transform.TransformPoint(offset), half,
+                ((Vector2)(rotation * Vector3.right)).normalized, ((Vector2)(rotation * Vector3.up)).normalized);
         }
     }
 
@@ -176,15 +192,19 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         static readonly HashSet<(int, int)> touching = new HashSet<(int, int)>();
 
-        internal static void Reset() => touching.Clear();
+        internal static void Reset()
+        {
+            touching.Clear();
+            all.Clear();
+        }
+
+        internal static readonly List<Collider2D> all = new List<Collider2D>();
 
         static List<Collider2D> Colliders(int layerMask)
         {
             var found = new List<Collider2D>();
-            foreach (GameObject go in Engine.SceneObjects)
-                if (((1 << go.layer) & layerMask) != 0)
-                    foreach (Component c in go.m_Components)
-                        if (c is Collider2D col && col.Live) found.Add(col);
+            foreach (Collider2D c in all)
+                if (((1 << c.gameObject.layer) & layerMask) != 0 && c.Live) found.Add(c);
             return found;
         }
 
@@ -195,14 +215,13 @@ namespace UnityEngine
             return n;
         }
 
-        static List<Collider2D> InCircle(Vector2 point, float radius, int layerMask) =>
-            Colliders(layerMask).FindAll(c => c.OverlapsCircle(point, radius));
+        static List<Collider2D> Overlapping(Shape shape, int layerMask) => Colliders(layerMask).FindAll(c => c.Shape().Overlaps(shape));
 
-        static List<Collider2D> InArea(Vector2 a, Vector2 b, int layerMask)
-        {
-            Vector2 center = (a + b) / 2, half = new Vector2(Math.Abs(a.x - b.x), Math.Abs(a.y - b.y)) / 2;
-            return Colliders(layerMask).FindAll(c => c.OverlapsBox(center, half, 0));
-        }
+        static List<Collider2D> InCircle(Vector2 point, float radius, int layerMask) =>
+            Overlapping(new Shape { circle = true, center = point, radius = radius, bound = radius }, layerMask);
+
+        static List<Collider2D> InArea(Vector2 a, Vector2 b, int layerMask) =>
+            Overlapping(Shape.Box((a + b) / 2, new Vector2(Math.Abs(a.x - b.x), Math.Abs(a.y - b.y)) / 2, new Vector2(1, 0), Vector2.up), layerMask);
 
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
         {
@@ -227,7 +246,7 @@ namespace UnityEngine
             if (d == Vector2.zero) return hit;
             float best = distance;
             foreach (Collider2D c in Colliders(layerMask))
-                if (c.Raycast(origin, d, out float t) && t <= best)
+                if (c.Shape().Raycast(origin, d, out float t) && t <= best)
                 {
                     if (hit.collider != null && t == best) continue;
                     best = t;
@@ -243,13 +262,14 @@ namespace UnityEngine
             foreach (GameObject go in Engine.SceneObjects)
                 if (go.activeInHierarchy && go.GetComponent(typeof(Rigidbody2D)) is Rigidbody2D rb) rb.Step(dt);
 
-            List<Collider2D> all = Colliders(~0);
+            List<Collider2D> live = Colliders(~0);
+            Shape[] shapes = live.ConvertAll(c => c.Shape()).ToArray();
             var now = new HashSet<(int, int)>();
-            for (int i = 0; i < all.Count; i++)
-                for (int j = i + 1; j < all.Count; j++)
+            for (int i = 0; i < live.Count; i++)
+                for (int j = i + 1; j < live.Count; j++)
                 {
-                    Collider2D a = all[i], b = all[j];
-                    if (a.gameObject == b.gameObject || !a.Overlaps(b)) continue;
+                    Collider2D a = live[i], b = live[j];
+                    if (!shapes[i].Overlaps(shapes[j]) || a.gameObject == b.gameObject) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && !HasBody(a) && !HasBody(b)) continue;
                     var key = (Math.Min(a.m_Id, b.m_Id), Math.Max(a.m_Id, b.m_Id));
