@@ -164,4 +164,188 @@ public class MonsterTests
         Assert.True(highest > 8.5f); // around the wall's end, not through it
         Assert.True(swarmer.transform.position.x < -10f);
     }
+
+    static string Phase(NewCentipedeAI ai) => Play.Get<object>(ai, "currentPhase").ToString();
+
+    [Fact] // Job 19: centipede walks to its first target, trails its body, charges, and bursts
+    public void CentipedeWalksTrailsChargesAndBursts()
+    {
+        GameObject player = Play.DebugPlay();
+        player.GetComponent<PlayerWeapons>().health = 1e6f;
+        player.transform.position = new Vector3(0.5f, -16, 0);
+        GameObject head = Play.Monster(Director.CentipedePrefab, new Vector3(0.5f, 0, 0), player);
+        NewCentipedeAI ai = head.GetComponent<NewCentipedeAI>();
+        Engine.Run(1f);
+        Assert.Equal("START", Phase(ai));
+        Assert.InRange(head.transform.position.y, -3.5f, -2f);
+        BodyFollow[] segments = With<BodyFollow>().Select(g => g.GetComponent<BodyFollow>()).ToArray();
+        Assert.Equal(5, segments.Length);
+        Assert.All(segments, b => Assert.Equal(ai.GetBodiesHolder().transform, b.transform.parent));
+        Assert.Equal(head.transform, segments[0].target);
+        Engine.Run(1.5f);
+        for (int i = 1; i < 5; i++) Assert.Equal(segments[i - 1].transform, segments[i].target);
+        Assert.All(segments, b => Assert.InRange(Vector2.Distance(b.transform.position, b.target.position), 0f, 2.5f));
+
+        for (int frame = 0; frame < 300 && Phase(ai) != "CHARGING"; frame++) Engine.Frame();
+        Assert.Equal("CHARGING", Phase(ai));
+        Engine.Run(0.55f);
+        Vector2 velocity = head.GetComponent<Rigidbody2D>().velocity;
+        Assert.True(velocity.magnitude > 3f && velocity.y < 0);
+
+        player.GetComponent<PlayerWeapons>().CmdTakeDamage(head, 1000f);
+        Engine.Frame();
+        Assert.True(head == null);
+        var chunks = new HashSet<GameObject>();
+        for (int frame = 0; frame < 60 * 3; frame++)
+        {
+            Engine.Frame();
+            chunks.UnionWith(Play.Named("DeathChunk(Clone)"));
+        }
+        Assert.Equal(5 + 5 * 7, chunks.Count); // the head's chunks, then seven as each segment bursts in turn
+        Assert.Empty(With<BodyFollow>());
+    }
+
+    [Fact] // Job 19: at the first target with nothing in sight it searches spawn to spawn; stuck, it searches
+    public void CentipedeSearchesSpawnsAndRecoversWhenStuck()
+    {
+        GameObject player = Play.DebugPlay();
+        player.transform.position = new Vector3(0.5f, 0, 0);
+        GameObject head = Play.Monster(Director.CentipedePrefab, new Vector3(0.5f, 5, 0), player);
+        NewCentipedeAI ai = head.GetComponent<NewCentipedeAI>();
+        player.transform.position = new Vector3(200, 200, 0);
+        Engine.Run(2.5f);
+        Assert.Equal("SEARCH", Phase(ai));
+        Vector3[] spawns = Engine.SceneObjects.Where(g => g.layer == Scenes.MonsterSpawnLayer).Select(g => g.transform.position).ToArray();
+        Assert.Contains(ai.temporaryTarget.transform.position, spawns);
+        Assert.Equal(ai.temporaryTarget, ai.target);
+
+        GameObject stuck = Play.Monster(Director.CentipedePrefab, new Vector3(-5, -5, 0), ai.navNode);
+        stuck.GetComponent<NewCentipedeAI>().MOVE_SPEED = 0;
+        Engine.Run(4.9f);
+        Assert.Equal("START", Phase(stuck.GetComponent<NewCentipedeAI>()));
+        Engine.Run(0.2f);
+        Assert.True(Play.Get<bool>(stuck.GetComponent<NewCentipedeAI>(), "stuck"));
+        Assert.Equal("SEARCH", Phase(stuck.GetComponent<NewCentipedeAI>()));
+    }
+
+    [Fact] // Job 20: the old centipede faces and charges a player in view, then walks its path to where it was
+    public void OldCentipedeFacesChargesAndWalksThePath()
+    {
+        GameObject player = Play.DebugPlay();
+        GameObject prefab = GameObject.Find("NetworkMonster").GetComponent<NetworkMonster>().m_MyGameObject;
+        GameObject monster = Play.Monster(prefab, new Vector3(-3, -12, 0), null);
+        CentipedeAI ai = monster.GetComponent<CentipedeAI>();
+        player.transform.position = new Vector3(-1, -9, 0);
+        Engine.Run(0.1f);
+        Assert.Equal(player, ai.target);
+        Assert.Equal(0f, Vector2.Distance(monster.transform.up, new Vector2(2, 3).normalized), 2);
+        Assert.True(monster.GetComponent<Animator>().GetBool("attack"));
+        Engine.Run(1.95f);
+        Assert.NotEmpty(monster.GetComponent<Unit2>().path);
+        Vector2 velocity = monster.GetComponent<Rigidbody2D>().velocity;
+        Assert.True(velocity.magnitude > 4f);
+        Assert.Equal(0f, Vector2.Distance(velocity.normalized, new Vector2(2, 3).normalized), 2);
+
+        player.transform.position = new Vector3(60, 60, 0);
+        Engine.Run(2.1f);
+        Assert.Null(ai.target);
+        Unit2 unit = monster.GetComponent<Unit2>();
+        Assert.Contains(unit.testing, unit.path);
+        Vector3 from = monster.transform.position;
+        Engine.Run(0.5f);
+        Assert.InRange(Vector2.Distance(monster.transform.position, from), 0.9f, 1.1f);
+        Assert.Contains(unit.testing, unit.path);
+    }
+
+    [Fact] // Job 20: of several players the old centipede takes the closest
+    public void OldCentipedeTakesTheClosestPlayer()
+    {
+        Play.DebugPlay();
+        GameObject prefab = GameObject.Find("NetworkMonster").GetComponent<NetworkMonster>().m_MyGameObject;
+        CentipedeAI ai = Play.Monster(prefab, new Vector3(0, 0, 0), null).GetComponent<CentipedeAI>();
+        GameObject far = new GameObject("Far"), near = new GameObject("Near");
+        far.transform.position = new Vector3(10, 0, 0);
+        near.transform.position = new Vector3(0, 3, 0);
+        ai.Players = new[] { far, near };
+        ai.target = null;
+        Assert.True((bool)Play.Call(ai, "getTargetClose"));
+        Assert.Equal(near, ai.target);
+        ai.Players = new[] { near, far };
+        Play.Call(ai, "getTargetClose");
+        Assert.Equal(near, ai.target);
+    }
+
+    [Fact] // Job 21: burrower advances underground, attacks in reach, explodes for 100, picks a new target
+    public void BurrowerAdvancesAttacksAndExplodes()
+    {
+        GameObject player = Play.DebugPlay();
+        player.transform.position = new Vector3(-15, -15, 0);
+        GameObject victim = Host.Join("Victim");
+        Engine.Frame();
+        victim.transform.position = new Vector3(5, 0, 0);
+        GameObject wall = Play.Item(6, new Vector3(6, 0, 0), 0);
+        GameObject burrower = Play.Monster(Director.BurrowerPrefab, new Vector3(5, 6, 0), victim);
+        Animator animator = burrower.GetComponent<Animator>();
+        Engine.Run(1f);
+        Assert.InRange(burrower.transform.position.y, 2.9f, 3.2f);
+        Assert.False(animator.GetBool("Attack"));
+        Engine.Run(1f);
+        Assert.True(animator.GetBool("Attack"));
+        Assert.Contains(burrower.GetComponent<Burrower>().target, new[] { player, victim });
+        Vector3 at = burrower.transform.position;
+        Engine.Run(4f);
+        Assert.Equal(at, burrower.transform.position);
+        Assert.False(burrower.GetComponent<CircleCollider2D>().enabled);
+        Engine.Run(1.7f);
+        Assert.True(burrower.GetComponent<CircleCollider2D>().enabled);
+        int score = victim.GetComponent<PlayerController>().score + player.GetComponent<PlayerController>().score;
+        Assert.True(victim.GetComponent<PlayerController>().isDead);
+        Assert.Equal(burrower, victim.GetComponent<PlayerController>().killer);
+        Assert.Equal(score, victim.GetComponent<PlayerController>().score + player.GetComponent<PlayerController>().score);
+        Assert.True(wall == null);
+        Engine.Run(1.6f);
+        Assert.False(burrower.GetComponent<CircleCollider2D>().enabled);
+    }
+
+    [Fact] // Job 11, 16: each monster that dies lowers the count of its own type
+    public void MonsterDeathsLowerTheirOwnTypesCount()
+    {
+        GameObject player = Play.DebugPlay();
+        Director.debug = true;
+        Director.DebugSpawnSwarmer = Director.DebugSpawnCentipede = Director.DebugSpawnBurrower = true;
+        Engine.Frame();
+        GameObject prefab = GameObject.Find("NetworkMonster").GetComponent<NetworkMonster>().m_MyGameObject;
+        GameObject old = Play.Monster(prefab, new Vector3(0, -15, 0), null);
+        Counts[1]++;
+        Engine.Frame();
+        PlayerWeapons weapons = player.GetComponent<PlayerWeapons>();
+        weapons.CmdTakeDamage(With<Burrower>().Single(), 1000f);
+        Assert.Equal(new[] { 1, 2, 0 }, Counts);
+        weapons.CmdTakeDamage(old, 1000f);
+        Assert.Equal(new[] { 1, 1, 0 }, Counts);
+        weapons.CmdTakeDamage(With<SwarmersAI>().Single(), 1000f);
+        Assert.Equal(new[] { 0, 1, 0 }, Counts);
+    }
+
+    [Fact] // Job 22: death chunks fly and fade, the death sound goes after 5 s, sprites are picked at random
+    public void DeathEffectsFlyFadeAndGo()
+    {
+        Play.DebugPlay();
+        MonsterHealth health = Director.SwarmerPrefab.GetComponent<MonsterHealth>();
+        GameObject chunk = Object.Instantiate(health.chunk, Vector3.zero, Quaternion.identity);
+        GameObject sound = Object.Instantiate(health.deathSound, Vector3.zero, Quaternion.identity);
+        GameObject swarmer = Play.Monster(Director.SwarmerPrefab, new Vector3(50, 50, 0), null);
+        Engine.Run(0.5f);
+        Assert.NotEqual(Vector3.zero, chunk.transform.position);
+        Assert.NotEqual(0f, chunk.transform.eulerAngles.z);
+        Assert.InRange(chunk.GetComponent<SpriteRenderer>().color.a, 0.6f, 0.7f);
+        Assert.Contains(chunk.GetComponent<SpriteRenderer>().sprite, chunk.GetComponent<DeathChunk>().sprites);
+        Assert.Contains(swarmer.GetComponent<SpriteRenderer>().sprite, swarmer.GetComponent<RandomAppearance>().sprites);
+        Engine.Run(0.9f);
+        Assert.True(chunk == null);
+        Engine.Run(3.5f);
+        Assert.True(sound != null);
+        Engine.Run(0.2f);
+        Assert.True(sound == null);
+    }
 }
