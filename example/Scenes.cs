@@ -354,18 +354,14 @@ public static class Scenes
     {
         GameObject root = Obj("Credits");
         Label("CreditsText", root.transform, "Made by the team. Thanks for playing!");
-        GameObject back = Obj("Return", root.transform);
-        CreditReturn credit = back.AddComponent<CreditReturn>();
-        back.AddComponent<Button>().onClick.AddListener(credit.OnReturnMenu);
+        Button("Return", root.transform, root.AddComponent<CreditReturn>().OnReturnMenu);
     }
 
     static void HowToPlay()
     {
         GameObject root = Obj("HowToPlay");
         Label("HowToPlayText", root.transform, "WASD to move, shift to sprint, mouse to aim and shoot, E to pick up, F to drop, 1-4 or the wheel to select, space for the flashlight, return to chat, Q for doors, B for barricades.");
-        GameObject back = Obj("Back", root.transform);
-        BackToMain script = back.AddComponent<BackToMain>();
-        back.AddComponent<Button>().onClick.AddListener(script.OnClickMain);
+        Button("Back", root.transform, root.AddComponent<BackToMain>().OnClickMain);
     }
 
     static void DeathScene()

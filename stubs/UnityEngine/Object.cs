@@ -174,7 +174,7 @@ namespace UnityEngine
         public bool enabled = true;
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         /// <summary>Counts every change of any transform, so a collider's world shape is worked out again
         /// only when something has moved.</summary>
@@ -193,7 +193,6 @@ namespace UnityEngine
         public Transform root => m_Parent == null ? this : m_Parent.root;
         public int childCount => m_Children.Count;
         public Transform GetChild(int index) => m_Children[index];
-        public IEnumerator GetEnumerator() => m_Children.GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
