@@ -16,7 +16,7 @@ namespace UnityEngine
         static double now;
         public static float deltaTime => Engine.FrameTime;
         public static float time => (float)now;
-        public static double timeAsDouble => now;
+        internal static double timeAsDouble => now;
         public static float fixedTime => (float)now;
         public static float timeSinceLevelLoad { get; internal set; }
         internal static void Advance(float dt)

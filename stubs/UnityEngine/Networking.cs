@@ -139,10 +139,7 @@ namespace UnityEngine.Networking
 
     public class NetworkConnection
     {
-        public readonly int connectionId;
-        public bool isReady;
         public readonly List<PlayerController> playerControllers = new List<PlayerController>();
-        public NetworkConnection(int connectionId) { this.connectionId = connectionId; }
 
         internal bool GetPlayerController(short playerControllerId, out PlayerController playerController)
         {
@@ -172,7 +169,6 @@ namespace UnityEngine.Networking
 
         public static bool Ready(NetworkConnection conn)
         {
-            conn.isReady = true;
             readyConnection = conn;
             return true;
         }
@@ -192,7 +188,6 @@ namespace UnityEngine.Networking
     public class NetworkManager : MonoBehaviour
     {
         public static NetworkManager singleton;
-        static int connections;
         public GameObject playerPrefab;
         public string onlineScene;
         public string networkAddress = "localhost";
@@ -235,7 +230,7 @@ namespace UnityEngine.Networking
                 Debug.LogError("Could not connect to " + networkAddress + ":" + networkPort + ": no server is running.");
                 return null;
             }
-            client = new NetworkClient(new NetworkConnection(connections++));
+            client = new NetworkClient(new NetworkConnection());
             GoOnline(true);
             return client;
         }
@@ -291,8 +286,7 @@ namespace UnityEngine.Networking
         /// <summary>The host's side: a second client connects and its player is spawned (not local).</summary>
         public GameObject ConnectRemoteClient()
         {
-            var conn = new NetworkConnection(connections++) { isReady = true };
-            return AddPlayer(conn, 0, false);
+            return AddPlayer(new NetworkConnection(), 0, false);
         }
 
         public void StopHost()

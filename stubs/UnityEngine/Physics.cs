@@ -10,17 +10,9 @@ namespace UnityEngine
     {
         static readonly string[] names = new string[32];
         int m_Mask;
-        public int value { get => m_Mask; set => m_Mask = value; }
         public static implicit operator int(LayerMask m) => m.m_Mask;
         public static implicit operator LayerMask(int v) => new LayerMask { m_Mask = v };
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-                if (NameToLayer(n) >= 0) mask |= 1 << NameToLayer(n);
-            return mask;
-        }
         internal static void Define(int layer, string name) => names[layer] = name;
         internal static void Reset()
         {
