@@ -400,11 +400,10 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in SerializedFields(from.GetType()))
             {
+                // A script's other references (lists of its own, delegates, trees) are not serialized:
+                // the copy keeps what its constructor made.
                 object value = f.GetValue(from);
-                bool engine = EngineType(f.DeclaringType);
-                if (value == null || value is string || f.FieldType.IsValueType || value is Object || engine)
-                    f.SetValue(to, Remap(value, map));
-                else if (value is Array || value is IList)
+                if (value == null || value is string || value is Object || value is IList || f.FieldType.IsValueType || EngineType(f.DeclaringType))
                     f.SetValue(to, Remap(value, map));
             }
         }
