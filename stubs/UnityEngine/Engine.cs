@@ -178,23 +178,28 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A physics message to every script of the object, enabled or not, as Unity sends it.</summary>
-        internal static void Message(GameObject go, string name, object arg)
+        /// <summary>Calls the named method, public or not, on every script of the object, enabled or not.
+        /// A message from the engine itself (physics, animation) reports what a script throws and goes
+        /// on; SendMessage lets it reach its caller. Tells whether any script had the method.</summary>
+        internal static bool Deliver(GameObject go, string name, object arg, bool fromEngine)
         {
+            bool received = false;
             foreach (Component c in go.m_Components.ToArray())
             {
                 if (!(c is MonoBehaviour) || c.m_Destroyed) continue;
                 MethodInfo m = FindMethod(c.GetType(), name);
                 if (m == null) continue;
+                received = true;
                 try
                 {
                     Call(m, c, m.GetParameters().Length == 0 ? null : new[] { arg });
                 }
-                catch (Exception e)
+                catch (Exception e) when (fromEngine)
                 {
                     Report(e, c.GetType().Name + "." + name);
                 }
             }
+            return received;
         }
 
         // ---------------- coroutines and Invoke ----------------

@@ -239,7 +239,7 @@ namespace UnityEngine
                 if (a.eventTimer + 1e-6f >= a.eventInterval)
                 {
                     a.eventTimer = 0;
-                    Engine.Message(a.gameObject, a.eventMessage, null);
+                    Engine.Deliver(a.gameObject, a.eventMessage, null, true);
                 }
             }
         }

@@ -124,16 +124,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            bool received = false;
-            foreach (Component c in m_Components.ToArray())
-            {
-                if (!(c is MonoBehaviour) || c.m_Destroyed) continue;
-                var m = Engine.FindMethod(c.GetType(), methodName);
-                if (m == null) continue;
-                received = true;
-                Engine.Call(m, c, m.GetParameters().Length == 0 ? null : new[] { value });
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!Engine.Deliver(this, methodName, value, false) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 

@@ -270,13 +270,13 @@ namespace UnityEngine
                     if (trigger)
                     {
                         string message = entered ? "OnTriggerEnter2D" : "OnTriggerStay2D";
-                        Engine.Message(a.gameObject, message, b);
-                        Engine.Message(b.gameObject, message, a);
+                        Engine.Deliver(a.gameObject, message, b, true);
+                        Engine.Deliver(b.gameObject, message, a, true);
                     }
                     else if (entered)
                     {
-                        Engine.Message(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a });
-                        Engine.Message(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b });
+                        Engine.Deliver(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a }, true);
+                        Engine.Deliver(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b }, true);
                     }
                 }
             touching.Clear();
