@@ -27,7 +27,7 @@ public partial class PathFindManger : MonoBehaviour
 
     /// <summary>
     /// Answers the waiting requests in the order they came: the waypoints and true, or false when
-    /// there is no path.
+    /// the search gives no waypoints.
     /// </summary>
     void Update()
     {
@@ -35,7 +35,7 @@ public partial class PathFindManger : MonoBehaviour
         {
             PathRequest request = requests.Dequeue();
             Vector3[] path = grid.FindPath(request.pathStart, request.pathEnd);
-            request.callback(path ?? new Vector3[0], path != null);
+            request.callback(path ?? new Vector3[0], path != null && path.Length > 0);
         }
     }
 

@@ -31,7 +31,7 @@ public class RuleTests
         Assert.Equal(new[] { "yes", "no" }, ran);
     }
 
-    [Fact] // Jobs 18-20: the A* path around walls, and the answer when there is none
+    [Fact] // Jobs 18-20: the A* path around walls, and the answer when there is none or it is empty
     public void PathsGoAroundWallsAndUnreachableEndsAreRefused()
     {
         Play.DebugPlay();
@@ -48,8 +48,7 @@ public class RuleTests
         for (int i = 1; i < path.Length; i++) Assert.True(Vector3.Distance(path[i - 1], path[i]) < 1.5f);
         Assert.DoesNotContain(path, p => p.x > -10.5f && p.x < -8.5f && p.y > -5.5f && p.y < 8.5f);
         Assert.False(answers[1].found);
-        Assert.True(answers[2].found);
-        Assert.Empty(answers[2].path);
+        Assert.False(answers[2].found);
     }
 
     [Fact] // Job 29: painting a wall tile refreshes it like any tile
