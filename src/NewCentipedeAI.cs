@@ -401,18 +401,6 @@ public partial class NewCentipedeAI : NetworkBehaviour
     }
 
     [Server]
-    void OnDestroy()
-    {
-        if (!NetworkServer.active)
-        {
-            Debug.LogWarning("[Server] function 'System.Void NewCentipedeAI::OnDestroy()' called on client");
-            return;
-        }
-        // Removing a monster also lowers the AI director's count.
-        CmdDeath();
-    }
-
-    [Server]
     void CmdDeath()
     {
         if (!NetworkServer.active)

@@ -325,6 +325,9 @@ public class MonsterTests
         Assert.Equal(new[] { 1, 1, 0 }, Counts);
         weapons.CmdTakeDamage(With<SwarmersAI>().Single(), 1000f);
         Assert.Equal(new[] { 0, 1, 0 }, Counts);
+        weapons.CmdTakeDamage(With<NewCentipedeAI>().Single(), 1000f);
+        Engine.Frame();
+        Assert.Equal(new[] { 0, 0, 0 }, Counts);
     }
 
     [Fact] // Job 22: death chunks fly and fade, the death sound goes after 5 s, sprites are picked at random
