@@ -389,11 +389,11 @@ public partial class AIDirector : NetworkBehaviour
   [Server]
   private Vector2 GetSpawn(Player p)
   {
-    Physics2D.OverlapCircleNonAlloc(p.playerRef.transform.position, MAX_SPAWN_RANGE, spawnsInRange, SpawnMask);
-    Physics2D.OverlapCircleNonAlloc(p.playerRef.transform.position, MIN_SPAWN_RANGE, spawnsTooClose, SpawnMask);
+    int inRange = Physics2D.OverlapCircleNonAlloc(p.playerRef.transform.position, MAX_SPAWN_RANGE, spawnsInRange, SpawnMask);
+    int tooClose = Physics2D.OverlapCircleNonAlloc(p.playerRef.transform.position, MIN_SPAWN_RANGE, spawnsTooClose, SpawnMask);
 
-    ArrayList allFreeSpawns = new ArrayList(spawnsInRange);
-    ArrayList allTooCloseSpawns = new ArrayList(spawnsTooClose);
+    ArrayList allFreeSpawns = new ArrayList(spawnsInRange).GetRange(0, inRange);
+    ArrayList allTooCloseSpawns = new ArrayList(spawnsTooClose).GetRange(0, tooClose);
 
     // Spots near any player are excluded, not only those near the target, so a wave never appears
     // beside a different player.
@@ -406,7 +406,7 @@ public partial class AIDirector : NetworkBehaviour
       }
     }
     // Remove spots that are too close initially
-    foreach (Collider2D spot in spawnsTooClose)
+    foreach (Collider2D spot in allTooCloseSpawns)
     {
       if (allFreeSpawns.Contains(spot))
       {
@@ -414,7 +414,7 @@ public partial class AIDirector : NetworkBehaviour
       }
     }
     // Choose random spot from AllFreeSpawns list
-    int selection = Random.Range(0, allFreeSpawns.Count - 1);
+    int selection = Random.Range(0, allFreeSpawns.Count);
 
     if (allFreeSpawns.Count > 0)
     {
@@ -474,7 +474,7 @@ public partial class AIDirector : NetworkBehaviour
     List<Vector2> returnArray = new List<Vector2>();
     for (int i = 0; i < numberOfSpawns && allFreeSpawns.Count > 0; i++)
     {
-      int selection = Random.Range(0, allFreeSpawns.Count - 1);
+      int selection = Random.Range(0, allFreeSpawns.Count);
       // A tiny overlap radius only finds loot already sitting on the spot itself, so loot is never
       // stacked on an occupied spawn point.
       if (!Physics2D.OverlapCircle(((Collider2D)allFreeSpawns[selection]).transform.position, 0.01f, LootMask))

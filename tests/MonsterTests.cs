@@ -75,6 +75,27 @@ public class MonsterTests
         Assert.True(Play.Tracked(player).intensity > 0);
     }
 
+    [Fact] // Jobs 16-17: every free spot can be chosen, and only from the spots this search found
+    public void EveryFreeSpotInRangeCanBeChosen()
+    {
+        GameObject player = Play.DebugPlay();
+        foreach (GameObject item in With<WeaponCollider>()) Object.Destroy(item);
+        Engine.Frame();
+        Player tracked = Play.Tracked(player);
+        player.transform.position = Vector3.zero;
+        Play.Call(Director, "GetSpawn", tracked);
+        player.transform.position = new Vector3(-12, -12, 0);
+        var waves = new HashSet<Vector2>();
+        var loot = new HashSet<Vector2>();
+        for (int i = 0; i < 100; i++)
+        {
+            waves.Add((Vector2)Play.Call(Director, "GetSpawn", tracked));
+            loot.UnionWith(Director.GetLootSpawns(1));
+        }
+        Assert.Equal(new HashSet<Vector2> { new Vector2(-18, -18), new Vector2(0, -18), new Vector2(-18, 0) }, waves);
+        Assert.Equal(7, loot.Count);
+    }
+
     [Fact] // Job 16: the target's intensity cancels groups of a wave; debug flags spawn one group each
     public void IntensityShortensWavesAndDebugFlagsSpawnOneGroupEach()
     {
