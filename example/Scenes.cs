@@ -308,7 +308,11 @@ public static class Scenes
         GameObject go = Monster("OldCentipede", 1f, chunk, deathSound, 100f, 5, 150);
         go.transform.position = new Vector3(-16, 16, 0);
         Circle(go, 0.5f, false);
-        go.AddComponent<Animator>();
+        Animator animator = go.AddComponent<Animator>();
+        animator.eventParameter = "attack";
+        animator.eventMessage = "StateRed";
+        animator.eventMessageOff = "NormalStateWhile";
+        animator.eventInterval = 1f;
         View(go, 8f, 120f, PlayerLayer, 0.05f);
         go.AddComponent<Unit2>();
         go.AddComponent<CentipedeAI>();

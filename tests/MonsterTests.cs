@@ -256,6 +256,8 @@ public class MonsterTests
         GameObject prefab = GameObject.Find("NetworkMonster").GetComponent<NetworkMonster>().m_MyGameObject;
         GameObject monster = Play.Monster(prefab, new Vector3(-3, -12, 0), null);
         CentipedeAI ai = monster.GetComponent<CentipedeAI>();
+        AttackSeen attacks = monster.AddComponent<AttackSeen>();
+        monster.GetComponent<SpriteRenderer>().material.color = Color.red;
         player.transform.position = new Vector3(-1, -9, 0);
         Engine.Run(0.1f);
         Assert.Equal(player, ai.target);
@@ -266,6 +268,8 @@ public class MonsterTests
         Vector2 velocity = monster.GetComponent<Rigidbody2D>().velocity;
         Assert.True(velocity.magnitude > 4f);
         Assert.Equal(0f, Vector2.Distance(velocity.normalized, new Vector2(2, 3).normalized), 2);
+        Assert.True(attacks.seen > 0);
+        Assert.Equal(Color.red, monster.GetComponent<SpriteRenderer>().material.color);
 
         player.transform.position = new Vector3(60, 60, 0);
         Engine.Run(2.1f);
@@ -276,6 +280,14 @@ public class MonsterTests
         Engine.Run(0.5f);
         Assert.InRange(Vector2.Distance(monster.transform.position, from), 0.9f, 1.1f);
         Assert.Contains(unit.testing, unit.path);
+        Assert.Equal(Color.white, monster.GetComponent<SpriteRenderer>().material.color);
+    }
+
+    /// <summary>Receives the old centipede's MonsterAttack, which BodyState sends while it attacks.</summary>
+    class AttackSeen : MonoBehaviour
+    {
+        public int seen;
+        void MonsterAttack(Transform from) => seen++;
     }
 
     [Fact] // Job 20: of several players the old centipede takes the closest

@@ -207,15 +207,17 @@ namespace UnityEngine
         public static float volume = 1f;
     }
 
-    /// <summary>Keeps its parameters and the state last played. The one clip event the scripts need is
-    /// set by the host: while a bool parameter is true, a message goes to the object every few seconds.</summary>
+    /// <summary>Keeps its parameters and the state last played. The clip events the scripts need are
+    /// set by the host: while a bool parameter is true one message goes to the object every few seconds,
+    /// while it is false another, if one is set.</summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public string currentState = "";
-        public string eventParameter, eventMessage;
+        public string eventParameter, eventMessage, eventMessageOff;
         public float eventInterval;
         [NonSerialized] float eventTimer;
+        [NonSerialized] bool eventOn;
 
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
@@ -229,17 +231,20 @@ namespace UnityEngine
         {
             foreach (Component c in components.ToArray())
             {
-                if (!(c is Animator a) || a.eventMessage == null || c.m_Destroyed || !a.enabled || !c.gameObject.activeInHierarchy) continue;
-                if (!a.GetBool(a.eventParameter))
+                if (!(c is Animator a) || a.eventParameter == null || c.m_Destroyed || !a.enabled || !c.gameObject.activeInHierarchy) continue;
+                bool on = a.GetBool(a.eventParameter);
+                string message = on ? a.eventMessage : a.eventMessageOff;
+                if (on != a.eventOn || message == null)
                 {
+                    a.eventOn = on;
                     a.eventTimer = 0;
-                    continue;
+                    if (message == null) continue;
                 }
                 a.eventTimer += dt;
                 if (a.eventTimer + 1e-6f >= a.eventInterval)
                 {
                     a.eventTimer = 0;
-                    Engine.Deliver(a.gameObject, a.eventMessage, null, true);
+                    Engine.Deliver(a.gameObject, message, null, true);
                 }
             }
         }
