@@ -123,11 +123,11 @@ public static class Host
         var sprites = new SortedDictionary<string, List<string>>();
         foreach (GameObject go in Engine.SceneObjects.Where(go => go.activeInHierarchy))
         {
-            if (go.GetComponent<Text>() is Text t && t.text != "") text.AppendLine("text   " + Path(go.transform) + ": " + t.text.Replace("\n", " | "));
+            if (go.GetComponent<Text>() is Text t && !string.IsNullOrEmpty(t.text)) text.AppendLine("text   " + Path(go.transform) + ": " + t.text.Replace("\n", " | "));
             if (go.GetComponent<InputField>() is InputField f) text.AppendLine("field  " + Path(go.transform) + ": \"" + f.text + "\"" + (f.isFocused ? " (typing here)" : ""));
             if (go.GetComponent<Button>() != null) text.AppendLine("button " + Path(go.transform));
             if (go.GetComponent<Slider>() is Slider s) text.AppendLine("slider " + Path(go.transform) + ": " + s.value.ToString("0.00", CultureInfo.InvariantCulture));
-            if (go.GetComponent<TextMesh>() is TextMesh m && m.text != "") text.AppendLine("over   " + Path(go.transform) + " at " + Pos(go.transform.position) + ": " + m.text.Replace("\n", " | "));
+            if (go.GetComponent<TextMesh>() is TextMesh m && !string.IsNullOrEmpty(m.text)) text.AppendLine("over   " + Path(go.transform) + " at " + Pos(go.transform.position) + ": " + m.text.Replace("\n", " | "));
             if (go.GetComponent<SpriteRenderer>() is SpriteRenderer r && r.enabled && r.sprite != null)
             {
                 if (!sprites.TryGetValue(r.sprite.name, out List<string> at)) sprites[r.sprite.name] = at = new List<string>();
