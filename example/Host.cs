@@ -96,10 +96,13 @@ public static class Host
         Engine.Frame();
     }
 
-    /// <summary>A remote client joins the host; its client gives the player's name.</summary>
+    /// <summary>A remote client joins the host, after a scene load already asked for; its client gives
+    /// the player's name.</summary>
     public static GameObject Join(string name)
     {
+        Engine.Frame();
         GameObject player = NetworkManager.singleton.ConnectRemoteClient();
+        if (player == null) return null;
         player.GetComponent<PlayerController>().Cmd_GiveName(name);
         Engine.Frame();
         return player;

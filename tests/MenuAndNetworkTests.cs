@@ -85,6 +85,19 @@ public class MenuAndNetworkTests
         Play.NoErrors();
     }
 
+    [Fact] // Job 3: a join comes after a scene load already asked for, and needs a running server
+    public void JoinWaitsForTheGameSceneAndNeedsAServer()
+    {
+        Play.Menu();
+        Assert.Null(Host.Join("Early"));
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Player"));
+        Play.Menu(nographics: true);
+        GameObject player = Host.Join("Early");
+        Engine.Run(1);
+        Assert.True(player != null);
+        Assert.Equal(player, Play.Director.playerList.Single().playerRef);
+    }
+
     [Fact] // Job 23: start monsters
     public void ServerStartSpawnsItsMonsters()
     {

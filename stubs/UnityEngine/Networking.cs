@@ -225,14 +225,16 @@ namespace UnityEngine.Networking
         /// <summary>Joins the server of this process; with none running there is nothing to join.</summary>
         public NetworkClient StartClient()
         {
-            if (!NetworkServer.active)
-            {
-                Debug.LogError("Could not connect to " + networkAddress + ":" + networkPort + ": no server is running.");
-                return null;
-            }
+            if (!ServerRunning()) return null;
             client = new NetworkClient(new NetworkConnection());
             GoOnline(true);
             return client;
+        }
+
+        bool ServerRunning()
+        {
+            if (!NetworkServer.active) Debug.LogError("Could not connect to " + networkAddress + ":" + networkPort + ": no server is running.");
+            return NetworkServer.active;
         }
 
         void GoOnline(bool withClient)
@@ -283,10 +285,11 @@ namespace UnityEngine.Networking
             return player;
         }
 
-        /// <summary>The host's side: a second client connects and its player is spawned (not local).</summary>
+        /// <summary>The host's side: a second client connects and its player is spawned (not local); with no
+        /// server running there is nothing to join.</summary>
         public GameObject ConnectRemoteClient()
         {
-            return AddPlayer(new NetworkConnection(), 0, false);
+            return ServerRunning() ? AddPlayer(new NetworkConnection(), 0, false) : null;
         }
 
         public void StopHost()
