@@ -104,6 +104,7 @@ public static class Host
         GameObject player = NetworkManager.singleton.ConnectRemoteClient();
         if (player == null) return null;
         player.GetComponent<PlayerController>().Cmd_GiveName(name);
+        player.AddComponent<RemoteClient>();
         Engine.Frame();
         return player;
     }
@@ -140,5 +141,18 @@ public static class Host
         foreach (var pair in sprites)
             text.AppendLine("sprite " + pair.Key + (pair.Value.Count > 1 ? " x" + pair.Value.Count : "") + ": " + string.Join(" ", pair.Value.Take(12)) + (pair.Value.Count > 12 ? " ..." : ""));
         return text.ToString();
+    }
+}
+
+/// <summary>
+/// The side of a client added with join, which has no scenes of its own: when the server sends its dead
+/// player to the death screen (PlayerWeapons.RpcMenuSpawn), that client stops, and the server removes
+/// its player as on a disconnect.
+/// </summary>
+public class RemoteClient : MonoBehaviour
+{
+    void Update()
+    {
+        if (GetComponent<PlayerController>().isDead) NetworkServer.Destroy(gameObject);
     }
 }

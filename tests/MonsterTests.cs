@@ -314,6 +314,7 @@ public class MonsterTests
         GameObject player = Play.DebugPlay();
         player.transform.position = new Vector3(-15, -15, 0);
         GameObject victim = Host.Join("Victim");
+        PlayerController dead = victim.GetComponent<PlayerController>();
         Engine.Frame();
         victim.transform.position = new Vector3(5, 0, 0);
         GameObject wall = Play.Item(6, new Vector3(6, 0, 0), 0);
@@ -331,10 +332,11 @@ public class MonsterTests
         Assert.False(burrower.GetComponent<CircleCollider2D>().enabled);
         Engine.Run(1.7f);
         Assert.True(burrower.GetComponent<CircleCollider2D>().enabled);
-        int score = victim.GetComponent<PlayerController>().score + player.GetComponent<PlayerController>().score;
-        Assert.True(victim.GetComponent<PlayerController>().isDead);
-        Assert.Equal(burrower, victim.GetComponent<PlayerController>().killer);
-        Assert.Equal(score, victim.GetComponent<PlayerController>().score + player.GetComponent<PlayerController>().score);
+        int score = dead.score + player.GetComponent<PlayerController>().score;
+        Assert.True(dead.isDead);
+        Assert.True(victim == null);
+        Assert.Equal(burrower, dead.killer);
+        Assert.Equal(score, dead.score + player.GetComponent<PlayerController>().score);
         Assert.True(wall == null);
         Engine.Run(1.6f);
         Assert.False(burrower.GetComponent<CircleCollider2D>().enabled);

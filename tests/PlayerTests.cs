@@ -240,8 +240,10 @@ public class PlayerTests
         Assert.Single(Play.Named("Crossbones"));
         Engine.Frame();
         Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.True(remote == null);
+        Assert.Single(Play.Director.playerList);
 
-        Weapons(remote).CmdTakeDamage(player, 100f);
+        Weapons(Host.Join("Other")).CmdTakeDamage(player, 100f);
         Engine.Frame();
         Assert.Equal("DeathScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
