@@ -55,7 +55,7 @@ public class Unit : MonoBehaviour
         {
             path = newPath;
             targetIndex = 0;
-            endOfPath = newPath.Length > 0 ? newPath[newPath.Length - 1] : requestedEnd;
+            endOfPath = newPath[newPath.Length - 1];
         }
         else
         {
