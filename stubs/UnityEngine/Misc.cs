@@ -234,12 +234,12 @@ namespace UnityEngine
                 if (!(c is Animator a) || a.eventParameter == null || c.m_Destroyed || !a.enabled || !c.gameObject.activeInHierarchy) continue;
                 bool on = a.GetBool(a.eventParameter);
                 string message = on ? a.eventMessage : a.eventMessageOff;
-                if (on != a.eventOn || message == null)
+                if (on != a.eventOn)
                 {
                     a.eventOn = on;
                     a.eventTimer = 0;
-                    if (message == null) continue;
                 }
+                if (message == null) continue;
                 a.eventTimer += dt;
                 if (a.eventTimer + 1e-6f >= a.eventInterval)
                 {
