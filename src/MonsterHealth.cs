@@ -24,8 +24,9 @@ public partial class MonsterHealth : NetworkBehaviour
 
     public void TakeDamage(float damage, GameObject source)
     {
-        // Only the server changes health; as a SyncVar, the new value reaches the clients.
-        if (!isServer)
+        // Only the server changes health; as a SyncVar, the new value reaches the clients. A monster
+        // already dead takes no more hits, so its death runs once.
+        if (!isServer || health <= 0)
         {
             return;
         }

@@ -87,6 +87,9 @@ public partial class PlayerWeapons : NetworkBehaviour
     bool iShoot;
     bool resetGun;
     float buildTime = 2;
+    //When the server last took a shot's hits, and how many it took
+    float lastShotTime = float.MinValue;
+    int shotHits;
     AIDirector AiDirector;
 
     //The bools actions required for the property of the standard animator.
@@ -649,6 +652,20 @@ public partial class PlayerWeapons : NetworkBehaviour
         //If we are not the Server we are not in charge & we want to stop damage as it is not us deciding including our fire rates and server won't pass it on
         if (!isServer)
             return;
+        //Nor do we take the client's word: the target must lie within the range of the gun we hold, a hit does at most its damage,
+        //and shots come no faster than its fire rate, one hit each (a pump's five pellets share one shot)
+        if (Selected == null || damage > item.Damage(Selected) ||
+            !Array.Exists(Physics2D.OverlapCircleAll(transform.position, item.Range(Selected) + 1.2f, hitmask), c => c.gameObject == target))
+            return;
+        if (Time.time != lastShotTime)
+        {
+            if (Time.time - lastShotTime < Selected.fireRate - Time.deltaTime)
+                return;
+            lastShotTime = Time.time;
+            shotHits = 0;
+        }
+        if (++shotHits > (Selected.gun.tag == "Pump" ? 5 : 1))
+            return;
 
         //If we Hit A player run through our take damage function & respective objects.
         if (target.transform.gameObject.layer == HitLayers[1])
@@ -667,7 +684,8 @@ public partial class PlayerWeapons : NetworkBehaviour
         RpcFlashRedWhenHit(.1f);
         health = health - damage;
 
-        if (health <= 0)
+        //The kill is counted and sent once, on the hit that ends a living player
+        if (health <= 0 && !playerIsDead)
         {
             print("SERVER DAMAGE");
             if (source.tag == "Player")

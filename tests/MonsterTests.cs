@@ -213,7 +213,7 @@ public class MonsterTests
         Vector2 velocity = head.GetComponent<Rigidbody2D>().velocity;
         Assert.True(velocity.magnitude > 3f && velocity.y < 0);
 
-        player.GetComponent<PlayerWeapons>().CmdTakeDamage(head, 1000f);
+        head.GetComponent<MonsterHealth>().TakeDamage(1000f, player);
         Engine.Frame();
         Assert.True(head == null);
         var chunks = new HashSet<GameObject>();
@@ -353,14 +353,14 @@ public class MonsterTests
         GameObject old = Play.Monster(prefab, new Vector3(0, -15, 0), null);
         Counts[1]++;
         Engine.Frame();
-        PlayerWeapons weapons = player.GetComponent<PlayerWeapons>();
-        weapons.CmdTakeDamage(With<Burrower>().Single(), 1000f);
+        void Kill(GameObject monster) => monster.GetComponent<MonsterHealth>().TakeDamage(1000f, player);
+        Kill(With<Burrower>().Single());
         Assert.Equal(new[] { 1, 2, 0 }, Counts);
-        weapons.CmdTakeDamage(old, 1000f);
+        Kill(old);
         Assert.Equal(new[] { 1, 1, 0 }, Counts);
-        weapons.CmdTakeDamage(With<SwarmersAI>().Single(), 1000f);
+        Kill(With<SwarmersAI>().Single());
         Assert.Equal(new[] { 0, 1, 0 }, Counts);
-        weapons.CmdTakeDamage(With<NewCentipedeAI>().Single(), 1000f);
+        Kill(With<NewCentipedeAI>().Single());
         Engine.Frame();
         Assert.Equal(new[] { 0, 0, 0 }, Counts);
     }

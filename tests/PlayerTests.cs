@@ -204,6 +204,7 @@ public class PlayerTests
         Assert.Null(weapons.WeaponList[0]);
         Assert.Null(weapons.Selected);
         Assert.Null(Body(player).GetChild(6).GetComponent<SpriteRenderer>().sprite);
+
         Play.NoErrors();
     }
 
@@ -212,27 +213,39 @@ public class PlayerTests
     {
         GameObject player = Play.DebugPlay();
         PlayerController controller = player.GetComponent<PlayerController>();
-        GameObject swarmer = Play.Monster(Play.Director.SwarmerPrefab, player.transform.position + new Vector3(0, 20, 0), null);
+        PlayerWeapons weapons = Weapons(player);
+        Take(player, 2, 4, "1"); // the pump: 25 a pellet, five pellets a shot, range 8, a shot each 0.9 s
+        GameObject swarmer = Play.Monster(Play.Director.SwarmerPrefab, player.transform.position + new Vector3(0, 6, 0), null);
+        GameObject far = Play.Monster(Play.Director.SwarmerPrefab, player.transform.position + new Vector3(0, -12, 0), null);
         Engine.Frame();
-        int swarms = Play.Get<int[]>(Play.Director, "monsterCount")[0] = 1;
+        int swarms = Play.Get<int[]>(Play.Director, "monsterCount")[0] = 2;
         int score = controller.score;
-        Weapons(player).CmdTakeDamage(swarmer, 10f);
+        weapons.CmdTakeDamage(swarmer, 100f); // more than the gun does
+        weapons.CmdTakeDamage(far, 25f); // out of its range
+        Assert.Equal((30f, 30f), (swarmer.GetComponent<MonsterHealth>().health, far.GetComponent<MonsterHealth>().health));
+        weapons.CmdTakeDamage(swarmer, 25f);
         Assert.Equal(new Color(255f, 0f, 0f, 1f), swarmer.GetComponent<SpriteRenderer>().color);
-        Assert.Equal(20f, swarmer.GetComponent<MonsterHealth>().health);
-        Weapons(player).CmdTakeDamage(swarmer, 20f);
+        Assert.Equal(5f, swarmer.GetComponent<MonsterHealth>().health);
+        weapons.CmdTakeDamage(swarmer, 25f);
+        weapons.CmdTakeDamage(swarmer, 25f); // a pellet of the same shot, after the kill
         Engine.Frame();
         Assert.True(swarmer == null);
         Assert.Equal(score + 50, controller.score);
         Assert.Equal(3, Play.Named("DeathChunk(Clone)").Length);
         Assert.Single(Play.Named("SwarmerDeathSound(Clone)"));
-        Assert.Equal(0, Play.Get<int[]>(Play.Director, "monsterCount")[0]);
+        Assert.Equal(1, Play.Get<int[]>(Play.Director, "monsterCount")[0]);
 
         GameObject remote = Host.Join("Remote");
+        remote.transform.position = player.transform.position + new Vector3(0, 3, 0);
         Engine.Frame();
+        weapons.CmdTakeDamage(remote, 25f); // sooner than the next shot
+        Assert.Equal(100f, remote.GetComponent<PlayerWeapons>().health);
+        Engine.Run(1f);
         score = controller.score;
-        Weapons(player).CmdTakeDamage(remote, 60f);
+        for (int pellet = 0; pellet < 3; pellet++) weapons.CmdTakeDamage(remote, 25f);
         Assert.False(remote.GetComponent<PlayerController>().isDead);
-        Weapons(player).CmdTakeDamage(remote, 60f);
+        weapons.CmdTakeDamage(remote, 25f);
+        weapons.CmdTakeDamage(remote, 25f);
         Assert.True(remote.GetComponent<PlayerController>().isDead);
         Assert.True(remote.GetComponent<PlayerWeapons>().playerIsDead);
         Assert.Equal(player, remote.GetComponent<PlayerController>().killer);
@@ -243,7 +256,7 @@ public class PlayerTests
         Assert.True(remote == null);
         Assert.Single(Play.Director.playerList);
 
-        Weapons(Host.Join("Other")).CmdTakeDamage(player, 100f);
+        weapons.TakeDamage(100f, far);
         Engine.Frame();
         Assert.Equal("DeathScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
