@@ -18,7 +18,7 @@ public class Fire : NetworkBehaviour {
         RaycastHit2D hit;
         Vector3 fwd = transform.TransformDirection(Vector3.up) * range;
 
-        hit = Physics2D.Raycast(transform.position, fwd);
+        hit = Physics2D.Raycast(transform.position, fwd, range);
 
         if (hit) {
             hit.transform.SendMessage("CmdDamage", damage);

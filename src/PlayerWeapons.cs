@@ -608,11 +608,11 @@ public partial class PlayerWeapons : NetworkBehaviour
             Vector3 right1 = right * dir;
             Vector3 right2 = rightMax * dir;
 
-            test1 = Physics2D.Raycast(origin, left1, Mathf.Infinity, hitmask);
-            test3 = Physics2D.Raycast(origin, left2, Mathf.Infinity, hitmask);
-            hit = Physics2D.Raycast(origin, middl, Mathf.Infinity, hitmask);
-            test5 = Physics2D.Raycast(origin, right1, Mathf.Infinity, hitmask);
-            test6 = Physics2D.Raycast(origin, right2, Mathf.Infinity, hitmask);
+            test1 = Physics2D.Raycast(origin, left1, range, hitmask);
+            test3 = Physics2D.Raycast(origin, left2, range, hitmask);
+            hit = Physics2D.Raycast(origin, middl, range, hitmask);
+            test5 = Physics2D.Raycast(origin, right1, range, hitmask);
+            test6 = Physics2D.Raycast(origin, right2, range, hitmask);
 
             //Our hit caught the player & we can do damage.
             if (test1)
@@ -622,6 +622,10 @@ public partial class PlayerWeapons : NetworkBehaviour
             if (test3)
             {
                 CmdTakeDamage(test3.transform.gameObject, damage);
+            }
+            if (hit)
+            {
+                CmdTakeDamage(hit.transform.gameObject, damage);
             }
             if (test5)
             {
@@ -634,7 +638,7 @@ public partial class PlayerWeapons : NetworkBehaviour
         }
         else
         {
-            hit = Physics2D.Raycast(origin, dir, Mathf.Infinity, hitmask);
+            hit = Physics2D.Raycast(origin, dir, range, hitmask);
             if (hit)
             {
                 CmdTakeDamage(hit.transform.gameObject, damage);
@@ -821,11 +825,11 @@ public partial class PlayerWeapons : NetworkBehaviour
             Vector3 right1 = right * dir;
             Vector3 right2 = rightMax * dir;
 
-            test1 = Physics2D.Raycast(origin2, left1, Mathf.Infinity, hitmask);
-            test2 = Physics2D.Raycast(origin2, left2, Mathf.Infinity, hitmask);
-            hit = Physics2D.Raycast(origin2, middl, Mathf.Infinity, hitmask);
-            test4 = Physics2D.Raycast(origin2, right1, Mathf.Infinity, hitmask);
-            test5 = Physics2D.Raycast(origin2, right2, Mathf.Infinity, hitmask);
+            test1 = Physics2D.Raycast(origin2, left1, item.Range(Selected), hitmask);
+            test2 = Physics2D.Raycast(origin2, left2, item.Range(Selected), hitmask);
+            hit = Physics2D.Raycast(origin2, middl, item.Range(Selected), hitmask);
+            test4 = Physics2D.Raycast(origin2, right1, item.Range(Selected), hitmask);
+            test5 = Physics2D.Raycast(origin2, right2, item.Range(Selected), hitmask);
             if (test1)
             {
                 hitPositions[0] = test1.point;
@@ -871,7 +875,7 @@ public partial class PlayerWeapons : NetworkBehaviour
         {
             Vector3[] hitPosition = new Vector3[1];
 
-            hit = Physics2D.Raycast(origin, dir, Mathf.Infinity, hitmask);
+            hit = Physics2D.Raycast(origin, dir, item.Range(Selected), hitmask);
             if (hit)
             {
                 hitPosition[0] = hit.point;

@@ -205,6 +205,13 @@ public class PlayerTests
         Assert.Null(weapons.Selected);
         Assert.Null(Body(player).GetChild(6).GetComponent<SpriteRenderer>().sprite);
 
+        // Straight ahead, a swarmer this far is hit by the pump's centre pellet and missed by the others.
+        Take(player, 2, 4, "1");
+        GameObject ahead = Play.Monster(Play.Director.SwarmerPrefab, at + new Vector3(0, 5.6f, 0), null);
+        ahead.GetComponent<SwarmersAI>().enabled = false;
+        Engine.Frame();
+        Play.Press("mouse 0");
+        Assert.Equal(30f - 25f, ahead.GetComponent<MonsterHealth>().health);
         Play.NoErrors();
     }
 

@@ -81,6 +81,7 @@ public class RuleTests
         missed.AddComponent<BoxCollider2D>();
         Target other = missed.AddComponent<Target>();
         fire.Cmd_Fire(10f, 25f);
+        fire.Cmd_Fire(3f, 25f); // short of it
         Assert.Equal((25f, 0f), (target.taken, other.taken));
     }
 }

@@ -231,6 +231,8 @@ namespace UnityEngine
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) =>
             Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) =>
+            Raycast(origin, direction, distance, DefaultRaycastLayers);
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             var hit = new RaycastHit2D();
