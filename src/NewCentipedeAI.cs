@@ -86,7 +86,8 @@ public partial class NewCentipedeAI : NetworkBehaviour
             return;
         }
         // navNode is a movable marker, and later sight and search steps reposition it.
-        navNode = Instantiate(new GameObject(), target.transform.position, Quaternion.identity);
+        navNode = new GameObject();
+        navNode.transform.position = target.transform.position;
         if (debug)
             print("Spawning navNode");
         if (debug)
@@ -167,9 +168,10 @@ public partial class NewCentipedeAI : NetworkBehaviour
             Debug.LogWarning("[Server] function 'System.Void NewCentipedeAI::GetRandomSearchTarget()' called on client");
             return;
         }
-        // Needs at least one spawn in range; with none, Random.Range(0, 0) gives 0 and the empty
-        // slot is read.
+        // With no spawn in range there is no spot to pick, and the next search step looks again.
         int monstersInRange = Physics2D.OverlapCircleNonAlloc(transform.position, RANDOM_SEARCH_RADIUS, monsterSpawnsInRange, monsterSpawnMask);
+        if (monstersInRange == 0)
+            return;
         int rnd = Random.Range(0, monstersInRange);
         navNode.transform.position = monsterSpawnsInRange[rnd].transform.position;
         temporaryTarget = navNode;
@@ -217,7 +219,7 @@ public partial class NewCentipedeAI : NetworkBehaviour
             canCharge = false;
             if (debug)
                 print("Charging");
-            StartCoroutine(ChargeAttack());
+            StartCoroutine("ChargeAttack");
             // While in CHARGING, AI does nothing, so ChargeAttack alone returns the phase to
             // ATTACK.
             currentPhase = Phase.CHARGING;
@@ -236,15 +238,16 @@ public partial class NewCentipedeAI : NetworkBehaviour
         // The -90 is there because the sprite faces along transform.up. A target straight to the
         // right gives atan2 = 0°, so the rotation is -90°.
         Quaternion rot = Quaternion.AngleAxis(angle - 90, Vector3.forward);
-        transform.rotation = Quaternion.Slerp(transform.rotation, rot, Time.deltaTime * 5);
+        transform.rotation = rot;
         SpriteRenderer renderer = GetComponent<SpriteRenderer>();
         // The red tint is a 0.5 second warning before the dash starts.
         renderer.material.color = Color.red;
         yield return new WaitForSeconds(0.5f);
-        // The dash moves through Rigidbody2D velocity along the facing direction, and the ATTACK
-        // phase takes over again after 2 seconds.
+        // The dash moves through Rigidbody2D velocity along the facing direction, and stops when the
+        // ATTACK phase takes over again after 2 seconds.
         GetComponent<Rigidbody2D>().velocity = transform.up * CHARGE_SPEED;
         yield return new WaitForSeconds(2);
+        GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         renderer.material.color = Color.white;
         currentPhase = Phase.ATTACK;
         if (debug)
@@ -408,8 +411,9 @@ public partial class NewCentipedeAI : NetworkBehaviour
             Debug.LogWarning("[Server] function 'System.Void NewCentipedeAI::CmdDeath()' called on client");
             return;
         }
-        // Lowers the AI director's monster count by one each time it runs.
+        // Lowers the AI director's monster count by one each time it runs, and removes the marker.
         director.RemoveMonster(1);
+        Destroy(navNode);
     }
 
     [Server]

@@ -207,11 +207,15 @@ public class MonsterTests
         for (int i = 1; i < 5; i++) Assert.Equal(segments[i - 1].transform, segments[i].target);
         Assert.All(segments, b => Assert.InRange(Vector2.Distance(b.transform.position, b.target.position), 0f, 2.5f));
 
+        player.transform.position = head.transform.position + new Vector3(3, -3, 0); // in sight, off the line it walks
         for (int frame = 0; frame < 300 && Phase(ai) != "CHARGING"; frame++) Engine.Frame();
         Assert.Equal("CHARGING", Phase(ai));
         Engine.Run(0.55f);
-        Vector2 velocity = head.GetComponent<Rigidbody2D>().velocity;
-        Assert.True(velocity.magnitude > 3f && velocity.y < 0);
+        Rigidbody2D body = head.GetComponent<Rigidbody2D>();
+        Assert.True(body.velocity.magnitude > 3f);
+        Assert.InRange(Vector3.Angle(body.velocity, player.transform.position - head.transform.position), 0f, 2f);
+        Engine.Run(2f);
+        Assert.Equal(Vector2.zero, body.velocity);
 
         head.GetComponent<MonsterHealth>().TakeDamage(1000f, player);
         Engine.Frame();
@@ -247,6 +251,15 @@ public class MonsterTests
         Engine.Run(0.2f);
         Assert.True(Play.Get<bool>(stuck.GetComponent<NewCentipedeAI>(), "stuck"));
         Assert.Equal("SEARCH", Phase(stuck.GetComponent<NewCentipedeAI>()));
+
+        var spot = new GameObject("Spot"); // no monster spawn lies within a search radius of 1 around it
+        spot.transform.position = new Vector3(5, 7, 0);
+        NewCentipedeAI lost = Play.Monster(Director.CentipedePrefab, new Vector3(5, 5, 0), spot).GetComponent<NewCentipedeAI>();
+        lost.RANDOM_SEARCH_RADIUS = 1;
+        Engine.Run(1.5f);
+        Assert.Equal("SEARCH", Phase(lost));
+        Assert.Null(lost.temporaryTarget);
+        Play.NoErrors();
     }
 
     [Fact] // Job 20: the old centipede faces and charges a player in view, then walks its path to where it was
