@@ -616,7 +616,7 @@ public partial class AIDirector : NetworkBehaviour
     // Waves are put back at the tail after use, so the queue keeps SPAWN_QUEUE_MAX waves and
     // replays the same sequence in a loop rather than generating new ones.
     spawnQueue.Enqueue(spawnWave);
-    if (effectiveIntensity > target.intensity)
+    if (effectiveIntensity > target.intensity && target.playerKills == 0)
     {
       SetIntensity(target, effectiveIntensity);
     }

@@ -112,6 +112,15 @@ public class MonsterTests
         Assert.Equal(new[] { 1, 1, 1 }, Counts);
         Engine.Frame();
         Assert.Equal(3, With<MonsterHealth>().Length);
+
+        // A target with kills gets one less than the wave's effective intensity.
+        System.Collections.Queue queue = Play.Get<System.Collections.Queue>(Director, "spawnQueue");
+        queue.Clear();
+        queue.Enqueue(new[] { new AIDirector.SpawnType(0, 1), new AIDirector.SpawnType(0, 1) });
+        Play.Tracked(player).intensity = 0;
+        Play.Tracked(player).playerKills = 1;
+        Engine.Run(1.1f);
+        Assert.Equal(1, Play.Tracked(player).intensity);
     }
 
     [Fact] // Job 17: loot on free loot spots with its ammo, never on occupied ones
