@@ -150,9 +150,8 @@ public partial class Server : NetworkBehaviour
             return;
         }
         print("OPENCLOSEOOR SERVER");
-        // The replacement door is placed at this Server object's own transform, not at the
-        // position of the door it replaces.
-        GameObject item = (GameObject)Instantiate(itemPrefabs[itemPrefabID], transform.position, transform.rotation);
+        // The replacement door takes the place of the door it replaces.
+        GameObject item = (GameObject)Instantiate(itemPrefabs[itemPrefabID], delete.transform.position, delete.transform.rotation);
         item.SetActive(true);
         NetworkServer.Spawn(item);
         print(item);

@@ -158,10 +158,11 @@ public class MenuAndNetworkTests
         Engine.Frame();
         Assert.Equal(pistols + 1, Play.Named("Pistol").Length);
         GameObject door = GameObject.Find("Door");
+        Vector3 doorAt = door.transform.position;
         server.OpenCloseDoor(door, 1);
         Engine.Frame();
         Assert.Null(GameObject.Find("Door"));
-        Assert.Equal(server.transform.position, Play.Named("Scar(Clone)").Single().transform.position);
+        Assert.Equal(doorAt, Play.Named("Scar(Clone)").Single().transform.position);
 
         NetworkManager.singleton.StopHost();
         Engine.Frame();
