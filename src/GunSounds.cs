@@ -170,9 +170,9 @@ public class GunSounds : NetworkBehaviour
     }
 
     /// <summary>
-    /// The director is called directly on this machine, so noise reaches only the local director
-    /// instance.
+    /// Runs on the server, so the noise reaches the director that sends the waves.
     /// </summary>
+    [Command]
     private void CmdMakeNoise(float noise)
     {
         AiDirector.MakeNoise(transform.root.gameObject, noise);

@@ -8,6 +8,9 @@ public partial class NetworkMonster : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
+        // Only the server makes and spawns the monster; a client gets the copy that it replicates.
+        if (!NetworkServer.active)
+            return;
         m_MyInstantiated = (GameObject)Instantiate(m_MyGameObject);
         NetworkServer.Spawn(m_MyInstantiated);
     }
