@@ -22,9 +22,8 @@ public partial class CameraFollow : MonoBehaviour
             transform.position = Player.transform.position + Offset;
         }
         
-        if (ShakeDuration > 0)
+        if (ShakeDuration > 0 && Player != null)
         {
-          // Shaking reads Player without a null check, so a shake before setPlayer throws.
           transform.position = Player.transform.position + Offset + (Vector3)Random.insideUnitCircle * .1f * ShakeIntensity;
           ShakeDuration -= Time.deltaTime;
         }

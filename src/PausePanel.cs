@@ -62,7 +62,10 @@ public partial class PausePanel : MonoBehaviour
         {
             manager.StopHost();
         }
-        manager.StopClient();
+        else
+        {
+            manager.StopClient();
+        }
     }
 
     public void AdjustVolume()
