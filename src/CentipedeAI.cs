@@ -19,10 +19,10 @@ public partial class CentipedeAI : NetworkBehaviour
     private PlayerWeapons pw;
     public string color;
     private bool result;
-    private System.Collections.IEnumerator coroutine;
+    private IEnumerator coroutine;
     private float speedUp;
     private float next_attack_time;
-    private System.Collections.Generic.LinkedList<Transform> visibleTargetList;
+    private LinkedList<Transform> visibleTargetList;
     private DecisionTree root;
     Rigidbody2D rid2d;
     float angle;

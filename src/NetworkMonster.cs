@@ -11,7 +11,7 @@ public partial class NetworkMonster : MonoBehaviour {
         // Only the server makes and spawns the monster; a client gets the copy that it replicates.
         if (!NetworkServer.active)
             return;
-        m_MyInstantiated = (GameObject)Instantiate(m_MyGameObject);
+        m_MyInstantiated = Instantiate(m_MyGameObject);
         NetworkServer.Spawn(m_MyInstantiated);
     }
 

@@ -22,7 +22,7 @@ public partial class Server : NetworkBehaviour
         }
         // Instantiate returns a clone; the collider and WeaponCollider are enabled on that clone,
         // so the prefab must carry both components.
-        GameObject item = (GameObject)Instantiate(itemPrefab, position, rotation);
+        GameObject item = Instantiate(itemPrefab, position, rotation);
         item.SetActive(true);
 
         item.GetComponent<BoxCollider2D>().enabled = true;
@@ -43,7 +43,7 @@ public partial class Server : NetworkBehaviour
             Debug.LogWarning("[Server] function 'System.Void Server::SpawnHit(UnityEngine.Vector3,UnityEngine.Quaternion,UnityEngine.GameObject)' called on client");
             return;
         }
-        GameObject item = (GameObject)Instantiate(itemPrefab, position, rotation);
+        GameObject item = Instantiate(itemPrefab, position, rotation);
         item.SetActive(true);
 
         item.name = itemPrefab.name;
@@ -68,7 +68,7 @@ public partial class Server : NetworkBehaviour
             Debug.LogWarning("[Server] function 'System.Void Server::SpawnCrossbones(UnityEngine.Vector3,UnityEngine.Quaternion,UnityEngine.GameObject)' called on client");
             return;
         }
-        GameObject item = (GameObject)Instantiate(itemPrefab, position, rotation);
+        GameObject item = Instantiate(itemPrefab, position, rotation);
         item.SetActive(true);
 
        
@@ -92,7 +92,7 @@ public partial class Server : NetworkBehaviour
         // ammo must have at least one element; only ammo[0] is read, and it is copied into every
         // ammo field below.
         print("SERVER AMMO" + ammo[0]);
-        GameObject item = (GameObject)Instantiate(itemPrefabs[itemPrefabID], position, rotation);
+        GameObject item = Instantiate(itemPrefabs[itemPrefabID], position, rotation);
 
         item.gameObject.name = itemPrefabs[itemPrefabID].name;
 
@@ -105,7 +105,6 @@ public partial class Server : NetworkBehaviour
         item.gameObject.GetComponent<Item>().WoodAmmo = ammo[0];
         item.gameObject.GetComponent<Item>().BuildWallHealth  = health;
 
-        var item_gameO = item.gameObject.GetComponent<NetworkIdentity>();
         // Every prefab in itemPrefabs needs a BoxCollider2D; the weapon and buildable colliders
         // are optional and are enabled only when present.
         item.gameObject.GetComponent<BoxCollider2D>().enabled = true;
@@ -151,7 +150,7 @@ public partial class Server : NetworkBehaviour
         }
         print("OPENCLOSEOOR SERVER");
         // The replacement door takes the place of the door it replaces.
-        GameObject item = (GameObject)Instantiate(itemPrefabs[itemPrefabID], delete.transform.position, delete.transform.rotation);
+        GameObject item = Instantiate(itemPrefabs[itemPrefabID], delete.transform.position, delete.transform.rotation);
         item.SetActive(true);
         NetworkServer.Spawn(item);
         print(item);
@@ -159,16 +158,11 @@ public partial class Server : NetworkBehaviour
         NetworkServer.Destroy(delete);
     }
 
-    private void UNetVersion()
-    {
-    }
-
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
         // Reports no dirty state, so this behaviour adds no sync data; OnDeserialize below reads
         // nothing to match.
-        bool flag = false;
-        return flag;
+        return false;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)

@@ -1,7 +1,6 @@
 using UnityEngine.Networking;
 
 namespace Unity {
-[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class GeneratedNetworkCode {
 
     /// <summary>
@@ -9,7 +8,7 @@ public class GeneratedNetworkCode {
     /// array, never null.
     /// </summary>
     public static int[] _ReadArrayInt32_None(NetworkReader reader) {
-        int num = (int)reader.ReadUInt16();
+        int num = reader.ReadUInt16();
         if (num == 0) {
             return new int[0];
         }
@@ -29,17 +28,16 @@ public class GeneratedNetworkCode {
             return;
         }
 		// Casting the length to ushort wraps above 65535: 70000 elements write a count of 4464.
-		ushort num = (ushort)value.Length;
-        writer.Write(num);
-        for (ushort index = (ushort)0; index < value.Length; index = (ushort)(index + 1)) {
+        writer.Write((ushort)value.Length);
+        for (ushort index = 0; index < value.Length; index++) {
             // Values go out packed as uint, so a negative int is written as a large unsigned value
             // and cast back to int when read.
-            writer.WritePackedUInt32((uint)value[(int)index]);
+            writer.WritePackedUInt32((uint)value[index]);
         }
     }
 
     public static UnityEngine.Vector3[] _ReadArrayVector3_None(NetworkReader reader) {
-        int num = (int)reader.ReadUInt16();
+        int num = reader.ReadUInt16();
         if (num == 0) {
             return new UnityEngine.Vector3[0];
         }
@@ -55,10 +53,9 @@ public class GeneratedNetworkCode {
             writer.Write((ushort)0);
             return;
         }
-		ushort num = (ushort)value.Length;
-        writer.Write(num);
-        for (ushort index = (ushort)0; index < value.Length; index = (ushort)(index + 1)) {
-            writer.Write(value[(int)index]);
+        writer.Write((ushort)value.Length);
+        for (ushort index = 0; index < value.Length; index++) {
+            writer.Write(value[index]);
         }
     }
 
@@ -70,10 +67,9 @@ public class GeneratedNetworkCode {
             writer.Write((ushort)0);
             return;
         }
-		ushort num = (ushort)value.Length;
-        writer.Write(num);
-        for (ushort index = (ushort)0; index < value.Length; index = (ushort)(index + 1)) {
-            writer.Write(value[(int)index]);
+        writer.Write((ushort)value.Length);
+        for (ushort index = 0; index < value.Length; index++) {
+            writer.Write(value[index]);
         }
     }
 }
