@@ -351,7 +351,7 @@ public partial class AIDirector : NetworkBehaviour
   {
     // More players shorten the wait proportionally, e.g. a roll of 12 s with 3 players gives 4 s.
     // EventCycle only calls this while the list is non-empty, which keeps the divisor above zero.
-    iterationTime = Random.Range(MIN_SPAWN_TIME, MAX_SPAWN_TIME) / (float)GetNumberPlayers(); // More player = shorter spawn time. Inverse relationship.
+    iterationTime = Random.Range(MIN_SPAWN_TIME, MAX_SPAWN_TIME) / GetNumberPlayers(); // More player = shorter spawn time. Inverse relationship.
   }
 
   // Description: Iterates through the list of players, and find the player with the highest aggravation.
@@ -490,8 +490,7 @@ public partial class AIDirector : NetworkBehaviour
       allFreeSpawns.RemoveAt(selection);
     }
     
-    Vector2[] foo = returnArray.ToArray();
-    return foo;
+    return returnArray.ToArray();
   }
 
   // Description: Given a type of monster, a spawn location, and the target monster to attack,
@@ -507,7 +506,7 @@ public partial class AIDirector : NetworkBehaviour
         // limit is reached; counts rise here and fall through RemoveMonster.
         for (int i = 0; (i < type.numToSpawn) && (monsterCount[type.monsterType] < MAX_SWARM_COUNT); i++)
         {
-          GameObject spawnedMonster = (GameObject)MonoBehaviour.Instantiate(SwarmerPrefab, location, Quaternion.identity);
+          GameObject spawnedMonster = MonoBehaviour.Instantiate(SwarmerPrefab, location, Quaternion.identity);
 		      spawnedMonster.SetActive(true);
           spawnedMonster.GetComponent<CircleCollider2D>().enabled = true;
           spawnedMonster.SendMessage("SetTarget", target);
@@ -520,7 +519,7 @@ public partial class AIDirector : NetworkBehaviour
       case 1: // Centipede monster
         for (int i = 0; (i < type.numToSpawn) && (monsterCount[type.monsterType] < MAX_CENTI_COUNT); i++)
         {
-          GameObject spawnedMonster = (GameObject)MonoBehaviour.Instantiate(CentipedePrefab, location, Quaternion.identity);
+          GameObject spawnedMonster = MonoBehaviour.Instantiate(CentipedePrefab, location, Quaternion.identity);
 		      spawnedMonster.SetActive(true);
           spawnedMonster.GetComponent<CircleCollider2D>().enabled = true;
           spawnedMonster.SendMessage("SetTarget", target);
@@ -531,7 +530,7 @@ public partial class AIDirector : NetworkBehaviour
       case 2: // Borrower monster
         for (int i = 0; (i < type.numToSpawn) && (monsterCount[type.monsterType] < MAX_BURR_COUNT); i++)
         {
-          GameObject spawnedMonster = (GameObject)MonoBehaviour.Instantiate(BurrowerPrefab, location, Quaternion.identity);
+          GameObject spawnedMonster = MonoBehaviour.Instantiate(BurrowerPrefab, location, Quaternion.identity);
 		  spawnedMonster.SetActive(true);
           spawnedMonster.SendMessage("SetTarget", target);
           monsterCount[type.monsterType]++;
@@ -556,7 +555,6 @@ public partial class AIDirector : NetworkBehaviour
     {
       if (playerList.Count > 0)
       {
-        float scriptStartTime = Time.fixedTime;
         SpawnEvent();
         IterationTime();
       }
@@ -577,7 +575,6 @@ public partial class AIDirector : NetworkBehaviour
           player.intensity = 0;
         }
       }
-      float scriptStartTime2 = Time.fixedTime;
       SpawnLoot();
       yield return new WaitForSeconds(INTENSITY_DECREMENT_TIME);
     }
@@ -606,12 +603,12 @@ public partial class AIDirector : NetworkBehaviour
     for (int i = 0; i < effectiveIntensity; i++)
     {
       
-      Vector2 foo = GetSpawn(target);
+      Vector2 location = GetSpawn(target);
 
       if(debug){
         print("Spawning: " + spawnWave[i].monsterType);
       }
-      SpawnMonsters(spawnWave[i], foo, target.playerRef);
+      SpawnMonsters(spawnWave[i], location, target.playerRef);
 	}
     // Waves are put back at the tail after use, so the queue keeps SPAWN_QUEUE_MAX waves and
     // replays the same sequence in a loop rather than generating new ones.

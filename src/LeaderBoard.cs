@@ -97,18 +97,18 @@ public partial class LeaderBoard : NetworkBehaviour
     void RpcUpdateScores(string JSONscores)
     {
         Scores scores = JsonUtility.FromJson<Scores>(JSONscores);
-        int checkNull = 0;
+        int filledRows = 0;
         // Rows fill top-down and any players beyond displayScores.Length are not shown. Each row
         // needs "Name" and "Score" children with a Text.
         foreach(PlayerScore p in scores.list)
         {
-            if (checkNull < displayScores.Length)
+            if (filledRows < displayScores.Length)
             {
-                Text toDisplayName = displayScores[checkNull].transform.Find("Name").gameObject.GetComponent<Text>();
-                Text toDisplayScore = displayScores[checkNull].transform.Find("Score").gameObject.GetComponent<Text>();
+                Text toDisplayName = displayScores[filledRows].transform.Find("Name").gameObject.GetComponent<Text>();
+                Text toDisplayScore = displayScores[filledRows].transform.Find("Score").gameObject.GetComponent<Text>();
                 toDisplayName.text = p.playerName;
                 toDisplayScore.text = "" + p.score;
-                checkNull += 1;
+                filledRows += 1;
             }
             else
             {
@@ -117,9 +117,9 @@ public partial class LeaderBoard : NetworkBehaviour
         }
         // Rows with no player left for them show "---" so stale names from earlier updates do not
         // linger.
-        if (checkNull < displayScores.Length)
+        if (filledRows < displayScores.Length)
         {
-            for (int i = checkNull; i < displayScores.Length; i += 1)
+            for (int i = filledRows; i < displayScores.Length; i += 1)
             {
                 Text toDisplayName = displayScores[i].transform.Find("Name").gameObject.GetComponent<Text>();
                 Text toDisplayScore = displayScores[i].transform.Find("Score").gameObject.GetComponent<Text>();

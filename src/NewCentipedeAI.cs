@@ -271,23 +271,23 @@ public partial class NewCentipedeAI : NetworkBehaviour
             // Players take 100 damage on every contact, with no cooldown.
             if (collision.gameObject.tag == "Player")
             {
-                GameObject tmp = collision.gameObject;
-                tmp.GetComponent<PlayerWeapons>().TakeDamage(100f, this.gameObject);
+                GameObject player = collision.gameObject;
+                player.GetComponent<PlayerWeapons>().TakeDamage(100f, this.gameObject);
             }
 
             // Doors and barricades share one canAttack cooldown of ATTACK_COOLDOWN seconds, and
             // each hit does 3 damage.
             if (collision.gameObject.tag == "DoorClosed" && canAttack)
             {
-                GameObject tmp = collision.gameObject;
-                tmp.GetComponentInParent<DoorScript>().TakeDoorDamage(3);
+                GameObject door = collision.gameObject;
+                door.GetComponentInParent<DoorScript>().TakeDoorDamage(3);
                 canAttack = false;
                 Invoke("AttackCooldown", ATTACK_COOLDOWN);
             }
             if (collision.gameObject.tag == "Barricade" && canAttack)
             {
-                GameObject tmp = collision.gameObject;
-                tmp.GetComponent<BarricadeHealth>().TakeDamage(3);
+                GameObject barricade = collision.gameObject;
+                barricade.GetComponent<BarricadeHealth>().TakeDamage(3);
                 canAttack = false;
                 Invoke("AttackCooldown", ATTACK_COOLDOWN);
             }

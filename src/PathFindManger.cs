@@ -48,9 +48,9 @@ public partial class PathFindManger : MonoBehaviour
         /// <summary>
         /// The callback gets the path as points and a bool flag when the request is answered.
         /// </summary>
-        public PathRequest(Vector3 _Start, Vector3 _end, Action<Vector3[], bool> _callback)
+        public PathRequest(Vector3 _start, Vector3 _end, Action<Vector3[], bool> _callback)
         {
-            pathStart = _Start;
+            pathStart = _start;
             pathEnd = _end;
             callback = _callback;
         }

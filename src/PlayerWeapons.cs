@@ -115,7 +115,7 @@ public partial class PlayerWeapons : NetworkBehaviour
         shooting.SetBool("Fire", false);
 
         HitLayers[0] = LayerMask.NameToLayer("Swarmer");
-        HitLayers[1] = LayerMask.NameToLayer("Player"); ;
+        HitLayers[1] = LayerMask.NameToLayer("Player");
         HitLayers[2] = LayerMask.NameToLayer("Blocker");
 
         index = 6;
@@ -582,58 +582,58 @@ public partial class PlayerWeapons : NetworkBehaviour
         }
     }
 
-    //Calculation for the bullet line. this should be walked through as they labled the variables strange
+    //Calculation for the bullet line
     public void Fire(float range, float damage, string tag)
     {
         print("CMD_FIRE");
         RaycastHit2D hit;
         Vector3 dir = body.transform.TransformDirection(Vector3.up) * range;
-        Vector3 dir2 = body.transform.TransformDirection(Vector3.up);
-        Vector3 origin = transform.position + dir2 * 1.2f;
+        Vector3 facing = body.transform.TransformDirection(Vector3.up);
+        Vector3 origin = transform.position + facing * 1.2f;
 
-        Vector3 dir3 = body.transform.TransformDirection(Vector3.forward) * range;
+        Vector3 axis = body.transform.TransformDirection(Vector3.forward) * range;
 
         if (tag == "Pump")
         {
-            RaycastHit2D test1, test3, test5, test6;
-            Quaternion leftMax = Quaternion.AngleAxis(UnityEngine.Random.Range(-15, -20), dir3);
-            Quaternion left = Quaternion.AngleAxis(UnityEngine.Random.Range(-5.5f, -10), dir3);
-            Quaternion middle = Quaternion.AngleAxis(UnityEngine.Random.Range(-5, 5), dir3);
-            Quaternion right = Quaternion.AngleAxis(UnityEngine.Random.Range(5.5f, 10), dir3);
-            Quaternion rightMax = Quaternion.AngleAxis(UnityEngine.Random.Range(15, 20), dir3);
+            RaycastHit2D leftMaxHit, leftHit, rightHit, rightMaxHit;
+            Quaternion leftMax = Quaternion.AngleAxis(UnityEngine.Random.Range(-15, -20), axis);
+            Quaternion left = Quaternion.AngleAxis(UnityEngine.Random.Range(-5.5f, -10), axis);
+            Quaternion middle = Quaternion.AngleAxis(UnityEngine.Random.Range(-5, 5), axis);
+            Quaternion right = Quaternion.AngleAxis(UnityEngine.Random.Range(5.5f, 10), axis);
+            Quaternion rightMax = Quaternion.AngleAxis(UnityEngine.Random.Range(15, 20), axis);
 
             Vector3 left1 = leftMax * dir;
             Vector3 left2 = left * dir;
-            Vector3 middl = middle * dir;
+            Vector3 centre = middle * dir;
             Vector3 right1 = right * dir;
             Vector3 right2 = rightMax * dir;
 
-            test1 = Physics2D.Raycast(origin, left1, range, hitmask);
-            test3 = Physics2D.Raycast(origin, left2, range, hitmask);
-            hit = Physics2D.Raycast(origin, middl, range, hitmask);
-            test5 = Physics2D.Raycast(origin, right1, range, hitmask);
-            test6 = Physics2D.Raycast(origin, right2, range, hitmask);
+            leftMaxHit = Physics2D.Raycast(origin, left1, range, hitmask);
+            leftHit = Physics2D.Raycast(origin, left2, range, hitmask);
+            hit = Physics2D.Raycast(origin, centre, range, hitmask);
+            rightHit = Physics2D.Raycast(origin, right1, range, hitmask);
+            rightMaxHit = Physics2D.Raycast(origin, right2, range, hitmask);
 
             //Our hit caught the player & we can do damage.
-            if (test1)
+            if (leftMaxHit)
             {
-                CmdTakeDamage(test1.transform.gameObject, damage);
+                CmdTakeDamage(leftMaxHit.transform.gameObject, damage);
             }
-            if (test3)
+            if (leftHit)
             {
-                CmdTakeDamage(test3.transform.gameObject, damage);
+                CmdTakeDamage(leftHit.transform.gameObject, damage);
             }
             if (hit)
             {
                 CmdTakeDamage(hit.transform.gameObject, damage);
             }
-            if (test5)
+            if (rightHit)
             {
-                CmdTakeDamage(test5.transform.gameObject, damage);
+                CmdTakeDamage(rightHit.transform.gameObject, damage);
             }
-            if (test6)
+            if (rightMaxHit)
             {
-                CmdTakeDamage(test6.transform.gameObject, damage);
+                CmdTakeDamage(rightMaxHit.transform.gameObject, damage);
             }
         }
         else
@@ -802,64 +802,63 @@ public partial class PlayerWeapons : NetworkBehaviour
     {
         iShoot = true;
         Vector3 dir = body.transform.TransformDirection(Vector3.up) * item.Range(Selected);
-        Vector3 dir2 = body.transform.TransformDirection(Vector3.up);
-        Vector3 origin = transform.position + dir2 * 1.3f;
-        Vector3 origin2 = transform.position + dir2 * 1.3f;
-        Vector3 dir3 = body.transform.TransformDirection(Vector3.forward) * item.Range(Selected);
+        Vector3 facing = body.transform.TransformDirection(Vector3.up);
+        Vector3 origin = transform.position + facing * 1.3f;
+        Vector3 axis = body.transform.TransformDirection(Vector3.forward) * item.Range(Selected);
         RaycastHit2D hit;
 
         if (Selected.gun.tag == "Pump")
         {
-            RaycastHit2D test1, test2, test4, test5;
-            Quaternion leftMax = Quaternion.AngleAxis(UnityEngine.Random.Range(-15, -20), dir3);
-            Quaternion left = Quaternion.AngleAxis(UnityEngine.Random.Range(-5.5f, -10), dir3);
-            Quaternion middle = Quaternion.AngleAxis(UnityEngine.Random.Range(-5, 5), dir3);
-            Quaternion right = Quaternion.AngleAxis(UnityEngine.Random.Range(5.5f, 10), dir3);
-            Quaternion rightMax = Quaternion.AngleAxis(UnityEngine.Random.Range(15, 20), dir3);
+            RaycastHit2D leftMaxHit, leftHit, rightHit, rightMaxHit;
+            Quaternion leftMax = Quaternion.AngleAxis(UnityEngine.Random.Range(-15, -20), axis);
+            Quaternion left = Quaternion.AngleAxis(UnityEngine.Random.Range(-5.5f, -10), axis);
+            Quaternion middle = Quaternion.AngleAxis(UnityEngine.Random.Range(-5, 5), axis);
+            Quaternion right = Quaternion.AngleAxis(UnityEngine.Random.Range(5.5f, 10), axis);
+            Quaternion rightMax = Quaternion.AngleAxis(UnityEngine.Random.Range(15, 20), axis);
 
             Vector3[] hitPositions = new Vector3[4];
 
             Vector3 left1 = leftMax * dir;
             Vector3 left2 = left * dir;
-            Vector3 middl = middle * dir;
+            Vector3 centre = middle * dir;
             Vector3 right1 = right * dir;
             Vector3 right2 = rightMax * dir;
 
-            test1 = Physics2D.Raycast(origin2, left1, item.Range(Selected), hitmask);
-            test2 = Physics2D.Raycast(origin2, left2, item.Range(Selected), hitmask);
-            hit = Physics2D.Raycast(origin2, middl, item.Range(Selected), hitmask);
-            test4 = Physics2D.Raycast(origin2, right1, item.Range(Selected), hitmask);
-            test5 = Physics2D.Raycast(origin2, right2, item.Range(Selected), hitmask);
-            if (test1)
+            leftMaxHit = Physics2D.Raycast(origin, left1, item.Range(Selected), hitmask);
+            leftHit = Physics2D.Raycast(origin, left2, item.Range(Selected), hitmask);
+            hit = Physics2D.Raycast(origin, centre, item.Range(Selected), hitmask);
+            rightHit = Physics2D.Raycast(origin, right1, item.Range(Selected), hitmask);
+            rightMaxHit = Physics2D.Raycast(origin, right2, item.Range(Selected), hitmask);
+            if (leftMaxHit)
             {
-                hitPositions[0] = test1.point;
+                hitPositions[0] = leftMaxHit.point;
             }
             else
             {
                 hitPositions[0] = transform.position + left1;
             }
 
-            if (test2)
+            if (leftHit)
             {
-                hitPositions[1] = test2.point;
+                hitPositions[1] = leftHit.point;
             }
             else
             {
                 hitPositions[1] = transform.position + left2;
             }
 
-            if (test4)
+            if (rightHit)
             {
-                hitPositions[2] = test4.point;
+                hitPositions[2] = rightHit.point;
             }
             else
             {
                 hitPositions[2] = transform.position + right1;
             }
 
-            if (test5)
+            if (rightMaxHit)
             {
-                hitPositions[3] = test5.point;
+                hitPositions[3] = rightMaxHit.point;
             }
             else
             {
@@ -867,8 +866,8 @@ public partial class PlayerWeapons : NetworkBehaviour
             }
 
 
-            localDrawLine(origin2, hitPositions, "pump");
-            CmdDrawLine(origin2, hitPositions, "pump");
+            localDrawLine(origin, hitPositions, "pump");
+            CmdDrawLine(origin, hitPositions, "pump");
             drawHit(hitPositions);
         }
         else

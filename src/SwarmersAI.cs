@@ -249,9 +249,7 @@ public partial class SwarmersAI : NetworkBehaviour
                 Vector3 vectorToTarget = target.transform.position - this.transform.position;
                 float angle = Mathf.Atan2(vectorToTarget.y, vectorToTarget.x) * Mathf.Rad2Deg;
                 transform.rotation = Quaternion.Euler(0, 0, angle - 90);
-                Vector3 testing2;
-                testing2 = GetComponent<Unit>().testing;
-                transform.position = Vector2.MoveTowards(transform.position, testing2, 3 * Time.deltaTime);
+                transform.position = Vector2.MoveTowards(transform.position, GetComponent<Unit>().testing, 3 * Time.deltaTime);
             }
 
     }
@@ -271,32 +269,32 @@ public partial class SwarmersAI : NetworkBehaviour
 
         root.SetDecision(checkTarget);
 
-        DecisionTree path1 = new DecisionTree();
-        path1.SetDecision(checkAttackRange);
+        DecisionTree attackRange = new DecisionTree();
+        attackRange.SetDecision(checkAttackRange);
 
-        DecisionTree path3 = new DecisionTree();
-        path3.SetAction(nothing);
+        DecisionTree doNothing = new DecisionTree();
+        doNothing.SetAction(nothing);
 
-        DecisionTree path4 = new DecisionTree();
-        path4.SetDecision(checkAttackCooldown);
+        DecisionTree attackCooldown = new DecisionTree();
+        attackCooldown.SetDecision(checkAttackCooldown);
 
-        DecisionTree path5 = new DecisionTree();
-        path5.SetAction(attack);
+        DecisionTree attacking = new DecisionTree();
+        attacking.SetAction(attack);
 
-        DecisionTree path6 = new DecisionTree();
-        path6.SetAction(Advance);
+        DecisionTree advancing = new DecisionTree();
+        advancing.SetAction(Advance);
 
-        DecisionTree path7 = new DecisionTree();
-        path7.SetAction(retreat);
+        DecisionTree retreating = new DecisionTree();
+        retreating.SetAction(retreat);
 
-        root.SetLeft(path1);
-        root.SetRight(path3);
+        root.SetLeft(attackRange);
+        root.SetRight(doNothing);
 
-        path1.SetLeft(path4);
-        path1.SetRight(path6);
+        attackRange.SetLeft(attackCooldown);
+        attackRange.SetRight(advancing);
 
-        path4.SetLeft(path5);
-        path4.SetRight(path7);
+        attackCooldown.SetLeft(attacking);
+        attackCooldown.SetRight(retreating);
 
         this.root = root;
     }
