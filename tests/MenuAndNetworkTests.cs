@@ -9,7 +9,7 @@ public class MenuAndNetworkTests
 {
     static CustomNetworkManager Manager => (CustomNetworkManager)NetworkManager.singleton;
 
-    [Fact] // Job 1: main menu
+    [Fact] // main menu
     public void MenuButtonsStartTheGameAndMoveBetweenScenes()
     {
         Play.Menu();
@@ -38,7 +38,7 @@ public class MenuAndNetworkTests
         Assert.Single(ClientScene.localPlayers);
     }
 
-    [Fact] // Job 1: Quit ends the program
+    [Fact] // Quit ends the program
     public void QuitEndsTheProgram()
     {
         Play.Menu();
@@ -46,7 +46,7 @@ public class MenuAndNetworkTests
         Assert.True(Engine.QuitRequested);
     }
 
-    [Fact] // Job 2: headless server
+    [Fact] // headless server
     public void HeadlessStartServesWithoutALocalPlayer()
     {
         Play.Menu(nographics: true);
@@ -59,7 +59,7 @@ public class MenuAndNetworkTests
         Play.NoErrors();
     }
 
-    [Fact] // Job 3: join, and a remote client beside the local player
+    [Fact] // join, and a remote client beside the local player
     public void JoiningPlayerAppearsAtASpawnTrackedNamedAndFollowed()
     {
         GameObject player = Play.DebugPlay();
@@ -85,7 +85,7 @@ public class MenuAndNetworkTests
         Play.NoErrors();
     }
 
-    [Fact] // Job 3: a join comes after a scene load already asked for, and needs a running server
+    [Fact] // a join comes after a scene load already asked for, and needs a running server
     public void JoinWaitsForTheGameSceneAndNeedsAServer()
     {
         Play.Menu();
@@ -98,7 +98,7 @@ public class MenuAndNetworkTests
         Assert.Equal(player, Play.Director.playerList.Single().playerRef);
     }
 
-    [Fact] // Job 23: start monsters
+    [Fact] // start monsters
     public void ServerStartSpawnsItsMonsters()
     {
         Play.DebugPlay(keepMonsters: true);
@@ -107,7 +107,7 @@ public class MenuAndNetworkTests
         Assert.Single(Engine.SceneObjects, g => g.GetComponent<CentipedeAI>() != null);
     }
 
-    [Fact] // Job 28: network messages
+    [Fact] // network messages
     public void MessagesRoundTripAndPlayerControllersAreFound()
     {
         var writer = new NetworkWriter();
@@ -139,7 +139,7 @@ public class MenuAndNetworkTests
         Assert.Null(pc);
     }
 
-    [Fact] // Job 31: server calls
+    [Fact] // server calls
     public void ServerCallsSpawnAndRemoveOnlyOnTheServer()
     {
         Play.DebugPlay();
@@ -172,7 +172,7 @@ public class MenuAndNetworkTests
         Assert.Empty(Play.Named("Pistol").Concat(Play.Named("Crossbones")));
     }
 
-    [Fact] // Job 24: pause
+    [Fact] // pause
     public void EscapeTogglesThePauseMenuSliderSetsVolumeExitStops()
     {
         Play.DebugPlay();
@@ -191,7 +191,7 @@ public class MenuAndNetworkTests
         Assert.Empty(GameObject.FindGameObjectsWithTag("Player"));
     }
 
-    [Fact] // Job 25: death screen
+    [Fact] // death screen
     public void DeathScreenCountsDownThenReturnsToTheMenu()
     {
         Play.Menu();

@@ -23,7 +23,7 @@ public class MonsterTests
         return player;
     }
 
-    [Fact] // Job 15: noise by the tile underfoot, decay, and the loudest player is the target
+    [Fact] // noise by the tile underfoot, decay, and the loudest player is the target
     public void FootstepsMakeNoiseByTileNoiseDecaysLoudestIsTargeted()
     {
         GameObject player = Play.DebugPlay();
@@ -56,7 +56,7 @@ public class MonsterTests
         Assert.Equal(remote, With<SwarmersAI>().Single().GetComponent<SwarmersAI>().target);
     }
 
-    [Fact] // Job 16: waves near the target outside the minimum range, capped per type
+    [Fact] // waves near the target outside the minimum range, capped per type
     public void WavesSpawnAroundTheTargetWithinTheirCaps()
     {
         GameObject player = PlayWithWaves(1f);
@@ -75,7 +75,7 @@ public class MonsterTests
         Assert.True(Play.Tracked(player).intensity > 0);
     }
 
-    [Fact] // Jobs 16-17: every free spot can be chosen, and only from the spots this search found
+    [Fact] // every free spot can be chosen, and only from the spots this search found
     public void EveryFreeSpotInRangeCanBeChosen()
     {
         GameObject player = Play.DebugPlay();
@@ -96,7 +96,7 @@ public class MonsterTests
         Assert.Equal(7, loot.Count);
     }
 
-    [Fact] // Job 16: the target's intensity cancels groups of a wave; debug flags spawn one group each
+    [Fact] // the target's intensity cancels groups of a wave; debug flags spawn one group each
     public void IntensityShortensWavesAndDebugFlagsSpawnOneGroupEach()
     {
         GameObject player = PlayWithWaves(1f);
@@ -123,7 +123,7 @@ public class MonsterTests
         Assert.Equal(1, Play.Tracked(player).intensity);
     }
 
-    [Fact] // Job 17: loot on free loot spots with its ammo, never on occupied ones
+    [Fact] // loot on free loot spots with its ammo, never on occupied ones
     public void LootSpawnsOnFreeSpotsWithItsAmmo()
     {
         GameObject player = PlayWithWaves(1000f);
@@ -141,7 +141,7 @@ public class MonsterTests
         Assert.All(loot, item => Assert.InRange(item.GetComponent<Item>().ammo, ranges[item.name].Item1, ranges[item.name].Item2));
     }
 
-    [Fact] // Job 18: swarmers pick, advance, lunge at the target, retreat and hurt players, doors and walls
+    [Fact] // swarmers pick, advance, lunge at the target, retreat and hurt players, doors and walls
     public void SwarmersHuntLungeAndHurt()
     {
         GameObject player = Play.DebugPlay();
@@ -176,7 +176,7 @@ public class MonsterTests
         Assert.Equal(19f, wall.GetComponent<BarricadeHealth>().health);
     }
 
-    [Fact] // Job 18: far from the target a swarmer walks the path around walls
+    [Fact] // far from the target a swarmer walks the path around walls
     public void FarSwarmerFollowsThePath()
     {
         GameObject player = Play.DebugPlay();
@@ -197,7 +197,7 @@ public class MonsterTests
 
     static string Phase(NewCentipedeAI ai) => Play.Get<object>(ai, "currentPhase").ToString();
 
-    [Fact] // Job 19: centipede walks to its first target, trails its body, charges, and bursts
+    [Fact] // centipede walks to its first target, trails its body, charges, and bursts
     public void CentipedeWalksTrailsChargesAndBursts()
     {
         GameObject player = Play.DebugPlay();
@@ -239,7 +239,7 @@ public class MonsterTests
         Assert.Empty(With<BodyFollow>());
     }
 
-    [Fact] // Job 19: at the first target with nothing in sight it searches spawn to spawn; stuck, it searches
+    [Fact] // at the first target with nothing in sight it searches spawn to spawn; stuck, it searches
     public void CentipedeSearchesSpawnsAndRecoversWhenStuck()
     {
         GameObject player = Play.DebugPlay();
@@ -271,7 +271,7 @@ public class MonsterTests
         Play.NoErrors();
     }
 
-    [Fact] // Job 20: the old centipede faces and charges a player in view, then walks its path to where it was
+    [Fact] // the old centipede faces and charges a player in view, then walks its path to where it was
     public void OldCentipedeFacesChargesAndWalksThePath()
     {
         GameObject player = Play.DebugPlay();
@@ -312,7 +312,7 @@ public class MonsterTests
         void MonsterAttack(Transform from) => seen++;
     }
 
-    [Fact] // Job 20: of several players the old centipede takes the closest
+    [Fact] // of several players the old centipede takes the closest
     public void OldCentipedeTakesTheClosestPlayer()
     {
         Play.DebugPlay();
@@ -330,7 +330,7 @@ public class MonsterTests
         Assert.Equal(near, ai.target);
     }
 
-    [Fact] // Job 21: burrower advances underground, attacks in reach, explodes for 100, picks a new target
+    [Fact] // burrower advances underground, attacks in reach, explodes for 100, picks a new target
     public void BurrowerAdvancesAttacksAndExplodes()
     {
         GameObject player = Play.DebugPlay();
@@ -364,7 +364,7 @@ public class MonsterTests
         Assert.False(burrower.GetComponent<CircleCollider2D>().enabled);
     }
 
-    [Fact] // Job 11, 16: each monster that dies lowers the count of its own type
+    [Fact] // each monster that dies lowers the count of its own type
     public void MonsterDeathsLowerTheirOwnTypesCount()
     {
         GameObject player = Play.DebugPlay();
@@ -387,7 +387,7 @@ public class MonsterTests
         Assert.Equal(new[] { 0, 0, 0 }, Counts);
     }
 
-    [Fact] // Job 22: death chunks fly and fade, the death sound goes after 5 s, sprites are picked at random
+    [Fact] // death chunks fly and fade, the death sound goes after 5 s, sprites are picked at random
     public void DeathEffectsFlyFadeAndGo()
     {
         Play.DebugPlay();

@@ -19,7 +19,7 @@ public class PlayerTests
         if (slotKey != null) Play.Press(slotKey);
     }
 
-    [Fact] // Job 4: move and aim
+    [Fact] // move and aim
     public void WasdMovesShiftSprintsBodyFacesTheMouseLegsFollowTheWalk()
     {
         GameObject player = Play.DebugPlay();
@@ -50,7 +50,7 @@ public class PlayerTests
         Assert.Equal(0f, Vector3.Distance(legs.up, new Vector3(-1, 0, 0)), 2); // walking away from the mouse: legs flipped
     }
 
-    [Fact] // Job 5: chat
+    [Fact] // chat
     public void ChatShowsOverTheHeadWrapsAndClears()
     {
         GameObject player = Play.DebugPlay();
@@ -76,7 +76,7 @@ public class PlayerTests
         Assert.False(panel.activeSelf);
     }
 
-    [Fact] // Job 6: flashlight
+    [Fact] // flashlight
     public void SpaceTogglesTheLightAndTheViewRadii()
     {
         GameObject player = Play.DebugPlay();
@@ -94,7 +94,7 @@ public class PlayerTests
         Assert.Equal((10f, 0.95f), (fov.viewRadius, circle.viewRadius));
     }
 
-    [Fact] // Job 7: score and leaderboard, highest first and "---" in empty rows
+    [Fact] // score and leaderboard, highest first and "---" in empty rows
     public void ScoreRisesAndTheBoardListsHighestFirst()
     {
         GameObject player = Play.DebugPlay();
@@ -110,7 +110,7 @@ public class PlayerTests
         Assert.Equal(remote.GetComponent<PlayerController>().score.ToString(), topScore);
     }
 
-    [Fact] // Job 8: pick up, wood stacking and a full inventory
+    [Fact] // pick up, wood stacking and a full inventory
     public void PickingUpFillsSlotsStacksWoodAndRefusesWhenFull()
     {
         GameObject player = Play.DebugPlay();
@@ -142,7 +142,7 @@ public class PlayerTests
         Assert.DoesNotContain(weapons.WeaponList, w => w.gun.tag == "MiniGun");
     }
 
-    [Fact] // Job 9: select by key and wheel
+    [Fact] // select by key and wheel
     public void SelectingSetsStatsAndLooks()
     {
         GameObject player = Play.DebugPlay();
@@ -164,7 +164,7 @@ public class PlayerTests
         Assert.Equal(1, Body(player).GetComponent<Animator>().GetInteger("State"));
     }
 
-    [Fact] // Job 10: shoot
+    [Fact] // shoot
     public void ShootingDamagesSpendsRoundsDrawsAndMakesNoise()
     {
         GameObject player = Play.DebugPlay();
@@ -215,7 +215,7 @@ public class PlayerTests
         Play.NoErrors();
     }
 
-    [Fact] // Job 11: damage and death of monsters and players
+    [Fact] // damage and death of monsters and players
     public void DamageFlashesKillsScoresAndSendsTheDeadToTheDeathScene()
     {
         GameObject player = Play.DebugPlay();
@@ -268,7 +268,7 @@ public class PlayerTests
         Assert.Equal("DeathScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
-    [Fact] // Job 12: drop
+    [Fact] // drop
     public void DroppingSpawnsTheWeaponWithItsRounds()
     {
         GameObject player = Play.DebugPlay();
@@ -286,7 +286,7 @@ public class PlayerTests
         Assert.True(dropped.activeSelf && dropped.GetComponent<WeaponCollider>().enabled);
     }
 
-    [Fact] // Job 13: build a wall
+    [Fact] // build a wall
     public void HoldingFireWithWoodBuildsAWallInFront()
     {
         GameObject player = Play.DebugPlay();
@@ -312,7 +312,7 @@ public class PlayerTests
         Assert.Equal("", timer.text);
     }
 
-    [Fact] // Job 14: doors and barricades, walls worn down
+    [Fact] // doors and barricades, walls worn down
     public void PlayersUseDoorsAndMonstersWearBarricadesDown()
     {
         GameObject player = Play.DebugPlay();
@@ -345,7 +345,7 @@ public class PlayerTests
         Assert.True(wall == null);
     }
 
-    [Fact] // Job 26: camera
+    [Fact] // camera
     public void CameraFollowsAtItsOffsetAndShakesForTheTimeGiven()
     {
         GameObject player = Play.DebugPlay();
@@ -361,7 +361,7 @@ public class PlayerTests
         Assert.Equal(new Vector3(4, -2, -10), follow.transform.position);
     }
 
-    [Fact] // Job 27: screenshot
+    [Fact] // screenshot
     public void PWritesMapPngAtFourTimesTheScreen()
     {
         string dir = Directory.CreateTempSubdirectory().FullName;

@@ -12,7 +12,7 @@ public class RuleTests
         void CmdDamage(float damage) => taken += damage;
     }
 
-    [Fact] // Jobs 18-21: the decision tree that the monsters' AI runs on
+    [Fact] // the decision tree that the monsters' AI runs on
     public void DecisionNodesSearchLeftOnTrueRightOnFalseActionsRun()
     {
         var ran = new List<string>();
@@ -31,7 +31,7 @@ public class RuleTests
         Assert.Equal(new[] { "yes", "no" }, ran);
     }
 
-    [Fact] // Jobs 18-20: the A* path around walls, and the answer when there is none or it is empty
+    [Fact] // the A* path around walls, and the answer when there is none or it is empty
     public void PathsGoAroundWallsAndUnreachableEndsAreRefused()
     {
         Play.DebugPlay();
@@ -51,7 +51,7 @@ public class RuleTests
         Assert.False(answers[2].found);
     }
 
-    [Fact] // Job 29: painting a wall tile refreshes it like any tile
+    [Fact] // painting a wall tile refreshes it like any tile
     public void WallTilesRefreshTheirCellWhenPainted()
     {
         Play.DebugPlay();
@@ -64,7 +64,7 @@ public class RuleTests
         Assert.Equal(tile.sprite, map.GetSprite(new Vector3Int(3, 3, 0)));
     }
 
-    [Fact] // Job 30: Fire sends CmdDamage to what the ray forward hits
+    [Fact] // Fire sends CmdDamage to what the ray forward hits
     public void FireDamagesWhatItsRayHits()
     {
         Play.DebugPlay();
