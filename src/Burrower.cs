@@ -185,22 +185,22 @@ public partial class Burrower : NetworkBehaviour {
     void BuildDecisionTree()
     {
         DecisionTree Alive = new DecisionTree();
-        Alive.SetDecision(new DecisionTree.Decision(checkTarget));
+        Alive.SetDecision(checkTarget);
 
         DecisionTree isTargetAround = new DecisionTree();
-        isTargetAround.SetDecision(new DecisionTree.Decision(checkIfTargetAround));
+        isTargetAround.SetDecision(checkIfTargetAround);
 
         DecisionTree DoNothing = new DecisionTree();
-        DoNothing.SetAction(new DecisionTree.Action(nothing));
+        DoNothing.SetAction(nothing);
 
         DecisionTree isCoolDownOver = new DecisionTree();
-        isCoolDownOver.SetDecision(new DecisionTree.Decision(checkIfCanAttack));
+        isCoolDownOver.SetDecision(checkIfCanAttack);
 
         DecisionTree Attack = new DecisionTree();
-        Attack.SetAction(new DecisionTree.Action(attack));
+        Attack.SetAction(attack);
 
         DecisionTree Moving = new DecisionTree();
-        Moving.SetAction(new DecisionTree.Action(Advance));
+        Moving.SetAction(Advance);
 
         Alive.SetLeft(isTargetAround);
         Alive.SetRight(DoNothing);

@@ -243,37 +243,36 @@ public partial class CentipedeAI : NetworkBehaviour
     void BuildDecisionTree()
     {
         DecisionTree Alive = new DecisionTree();
-        Alive.SetDecision(new DecisionTree.Decision(checkTarget));
+        Alive.SetDecision(checkTarget);
 
         DecisionTree isTargetNear = new DecisionTree();
-        isTargetNear.SetDecision(new DecisionTree.Decision(TargetInRange));
+        isTargetNear.SetDecision(TargetInRange);
 
-        // This local Players shadows the Players field inside this method only.
-        DecisionTree Players = new DecisionTree();
-        Players.SetDecision(new DecisionTree.Decision(getTargetClose));
+        DecisionTree isTargetClose = new DecisionTree();
+        isTargetClose.SetDecision(getTargetClose);
 
         DecisionTree Standard = new DecisionTree();
-        Standard.SetAction(new DecisionTree.Action(Idle));
+        Standard.SetAction(Idle);
 
         DecisionTree Moving = new DecisionTree();
-        Moving.SetAction(new DecisionTree.Action(randomWalk));
+        Moving.SetAction(randomWalk);
 
         DecisionTree Damage = new DecisionTree();
-        Damage.SetAction(new DecisionTree.Action(MonsterDamage));
+        Damage.SetAction(MonsterDamage);
 
         DecisionTree Attacking = new DecisionTree();
-        Attacking.SetAction(new DecisionTree.Action(MonsterDamage));
+        Attacking.SetAction(MonsterDamage);
 
         // Wired as checkTarget -> TargetInRange -> getTargetClose -> MonsterDamage. randomWalk
         // runs when nothing is in view, and Idle runs on the remaining branches.
         Alive.SetLeft(isTargetNear);
         Alive.SetRight(Standard);
 
-        isTargetNear.SetLeft(Players);
+        isTargetNear.SetLeft(isTargetClose);
         isTargetNear.SetRight(Moving);
 
-        Players.SetLeft(Attacking);
-        Players.SetRight(Standard);
+        isTargetClose.SetLeft(Attacking);
+        isTargetClose.SetRight(Standard);
 
         root = Alive;
     }

@@ -41,7 +41,7 @@ public class WeaponCollider : NetworkBehaviour {
                         // The player gets an inactive copy. Ammo is passed separately from this
                         // pickup's Weapon.
                         GameObject go = Instantiate(Weapon.gameObject);
-                        print("GAME OBJECT AMMO " + base.gameObject.GetComponent<Item>().ammo);
+                        print("GAME OBJECT AMMO " + gameObject.GetComponent<Item>().ammo);
                         print("AMMO WEP" + Weapon.ammo);
                         print("AMMO" + go.GetComponent<Item>().ammo);
                         go.name = Weapon.gameObject.name;
@@ -54,7 +54,7 @@ public class WeaponCollider : NetworkBehaviour {
                         {
                             collected = true;
                             print(go);
-                            other.SendMessage(("PickedUpItem"), this.gameObject);
+                            other.SendMessage("PickedUpItem", this.gameObject);
                             StartCoroutine(Wait());
                         }
                         
